@@ -149,7 +149,7 @@ public class DoughModifier : MonoBehaviour {
 	// // // // // // // // // // // // // // 
 	// FINGER  
 	// // // // // // // // // // // // // // 
-	public void ApplyFingerMove(Vector2 pos, Vector2 delta, float size, float strength, bool cut) {
+	public void ApplyFingerMove(Vector2 pos, Vector2 delta, float size, float strength, bool cut = false) {
 		if (strength <= 0)
 			return;
 

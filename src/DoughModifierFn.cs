@@ -462,20 +462,20 @@ public class DoughModifierFn
 		//be tweaked any more than really needs to happen.
 		mass = 0;
 		
-		// Each vertex's height is capped at MAX_HEIGHT and written to the fourth float of every
-		// third mesh element. Mesh indexing starts at element 1.
+		// Each vertex's height is capped at MAX_HEIGHT and written to its y, the second of the
+		// vertex's three floats. Mesh indexing starts at float 1.
 		for(i = 0;i < meshWidthV*meshHeightV;i++)
 		{
 			const float maxThick = MAX_HEIGHT;
 			if(h1[idx] > maxThick)
 				h1[idx] = maxThick;
 		
-			*(mesh + meshidx * 4) = h1[idx];
+			*(mesh + meshidx) = h1[idx];
 			
 			//Hack: Stop borders/cracks appearing when the dough is too thin
 			//where it's that thin, set it to negative so it doesn't get drawn at all.
-			if(*(mesh + meshidx * 4) <= MIN_DOUGH_THICNESS_DROP)
-				*(mesh + meshidx * 4) = DOUGH_EDGE_DROP;
+			if(*(mesh + meshidx) <= MIN_DOUGH_THICNESS_DROP)
+				*(mesh + meshidx) = DOUGH_EDGE_DROP;
 
 
 			idx ++;
@@ -512,22 +512,22 @@ public class DoughModifierFn
 						case (int)DoughSmooth.GaussInnerSqrtThree:
 						case (int)DoughSmooth.GaussRounded:	
 							//average of the 4 neighbours to smooth dough mesh after manip
-							float gaussCalcValue = (*(mesh + ((meshidx-3) * 4))
-								+ *(mesh + ((meshidx+3) * 4)) 
-								+ *(mesh + ((meshidx-meshWidthTimesThree) * 4))
-								+ *(mesh + ((meshidx+meshWidthTimesThree) * 4)));
+							float gaussCalcValue = (*(mesh + (meshidx-3))
+								+ *(mesh + (meshidx+3)) 
+								+ *(mesh + (meshidx-meshWidthTimesThree))
+								+ *(mesh + (meshidx+meshWidthTimesThree)));
 							
-							*(mesh + meshidx*4) = gaussCalcValue * 0.25f;
+							*(mesh + meshidx) = gaussCalcValue * 0.25f;
 							
 							break;
 						case (int)DoughSmooth.GaussTrap:
 							//Fill in the spaces between mesh points with a smoothing
-							float calcValue = *(mesh + ((meshidx-3) * 4))
-									+ *(mesh + ((meshidx+3) * 4)) 
-									+ *(mesh + ((meshidx - meshWidthTimesThree) * 4))
-									+ *(mesh + ((meshidx+meshWidthTimesThree) * 4));
+							float calcValue = *(mesh + (meshidx-3))
+									+ *(mesh + (meshidx+3)) 
+									+ *(mesh + (meshidx - meshWidthTimesThree))
+									+ *(mesh + (meshidx+meshWidthTimesThree));
 							//half of the mesh so far vs half from the 4 neighbour values
-							*(mesh + meshidx*4) = *(mesh + meshidx*4) * 0.5f + calcValue * 0.125f;
+							*(mesh + meshidx) = *(mesh + meshidx) * 0.5f + calcValue * 0.125f;
 							break;
 						}
 						

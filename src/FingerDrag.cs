@@ -84,7 +84,7 @@ public class FingerDrag : MonoBehaviour
             fingers[i] = new FingerDragHandler(dough, this);
     }
 
-    public void AssignFingerDrag(DoughManager newDMgr, bool icing)
+    public void AssignFingerDrag(DoughManager newDMgr, bool icing = false)
     {
         // The previous owner loses its reference, so only one DoughManager holds the drag at a
         // time.

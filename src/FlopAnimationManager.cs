@@ -266,8 +266,8 @@ public class FlopAnimationManager : MonoBehaviour {
                 return;
         }
 
-        //Don't request responses when utensils empty, any utensil, even when dragging
-        if (GameManager.sInst.viewState == GameManager.eGameView.EGV_UTENSIL_EMPTY || FingerDrag.IsMutingIdle())
+        //Don't request responses while the idle chatter is muted
+        if (FingerDrag.IsMutingIdle())
             return;
 
         // Throttle: a request within minimumRequestInterval of the last queued one is dropped.

@@ -15,7 +15,7 @@ public class ObjectTracker : MonoBehaviour
 	/// Follows the object without reparenting. The tracker's local position is cleared first only
 	/// when asked.
 	/// </summary>
-	public void SetFakeParent(GameObject fakeParent, bool zeroLocalPosition)
+	public void SetFakeParent(GameObject fakeParent, bool zeroLocalPosition = true)
 	{
 		if(zeroLocalPosition)
 		{

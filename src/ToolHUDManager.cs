@@ -1,7 +1,6 @@
 using UnityEngine;
 using System;
 using System.Collections.Generic;
-using com.deeperbeige.lib;
 
 /// <summary>
 /// HUD singleton that owns the tool, decoration, presentation, restart, photo, main-menu and
@@ -1385,7 +1384,7 @@ public class ToolHUDManager : MonoBehaviour {
 		transitionTime = transitionSpeed;
 	}
 
-	public void ShowPresentationMenu(bool force) {
+	public void ShowPresentationMenu(bool force = false) {
 		Global.DebugLog("Show Presentation Menu");
 
 		// Forcing jumps straight to OFF and rebuilds the main menu, so it slides in without first

@@ -1,11 +1,5 @@
-using com.amazon.device.utils;
-using com.draritec;
-using com.draritec.lib.scripting;
-using com.draritec.lib.sprite;
-using DrariTec;
 using UnityEngine;
 using UnityEngine.UI;
-using E = com.draritec.lib.Environment;
 
 /// <summary>
 /// Singleton that places, rotates and fades the active kitchen tool under the finger, and decides
@@ -473,7 +467,7 @@ public class ToolManager : MonoBehaviour {
 		}
 
 		// Cutter visuals only change in the play view.
-		if (GameManager.sInst.viewState == GameManager.eViewState.EVS_PLAY) {
+		if (GameManager.sInst.viewState == GameManager.eViewState.EVS_TABLE) {
 			tools[(int)currentTool].GetComponent<CookieCutter>().SetVisibility(canDriftCut, canFreeCut);
 		}
 	}

@@ -77,7 +77,7 @@ public class UIFader : MonoBehaviour
 	
 	}
 
-	public static void SetFader (bool fadeOut, int colourIndex, float fadeTime, bool force)
+	public static void SetFader (bool fadeOut, int colourIndex, float fadeTime, bool force = false)
 	{
 		sInst.FullSetFader (fadeOut, colourIndex, fadeTime, force);
 	}

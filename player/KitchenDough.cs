@@ -1,0 +1,269 @@
+// The Kitchen scene built in code: the table, the player's and Bing's dough, the finger input, the tools, cutters, icing tubes, shakers and the sprinkle pools.
+using UnityEngine;
+
+public static partial class Kitchen {
+	// The player's dough: a 128 x 128 grid, 3 x 3 units, flat on the table at the origin.
+	// Grid (gx, gy) lies at world (gx * 3/128 - 1.5, height, gy * 3/128 - 1.5): grid x runs along
+	// world x (right on screen), grid y along world z (away from the main camera, up on screen).
+	public const int doughGrid = 128;
+	public const float doughSize = 3f;
+
+	static readonly string[] cutterNames = { "Circle", "BunnyHead", "Star", "BunnyFull", "Heart", "Flower" };
+
+	static void BuildDough() {
+		int doughLayer = LayerMask.NameToLayer("Dough");
+
+		// The table top is the plane y = 0; the dough's own collider lies on it, so the table's top
+		// sits a millimetre lower and a ray on the dough hits the dough first.
+		GameObject table = Box("Table", null, new Vector3(0, -0.006f, 0), new Vector3(40, 0.01f, 40), "Table", "Table");
+
+		GameObject fdObj = Obj("FingerDrag");
+		FingerDrag fd = fdObj.AddComponent<FingerDrag>();
+		fd.fingerSize = 6;
+		fd.cutFingerSize = 1;
+		fd.cutFingerStrength = 10;
+		fd.fingerExtendedSize = 5;
+		fd.maxFingersTilExtended = 4;
+		fd.fingerStrength = 0.005f;
+		fd.emptyFingerScale = 2;
+		fd.maxFingers = 16;
+		// Indexed by eFingerTool; a negative start turns the velocity limit off for that tool.
+		fd.limiter = new FingerDrag.VelLimiter[(int)GameManager.eFingerTool.EFA_NUM];
+		for (int i = 0; i < fd.limiter.Length; i++)
+			fd.limiter[i] = Limiter(-1, 1, 1);
+		fd.limiter[(int)GameManager.eFingerTool.EFA_FINGERS] = Limiter(100, 200, 0.3f);
+		fd.limiter[(int)GameManager.eFingerTool.EFA_ICING] = Limiter(100, 300, 0.3f);
+
+		GameObject pd = Obj("PlayerDough");
+		pd.tag = "Dough";
+		pd.layer = doughLayer;
+		DoughManager pdm = pd.AddComponent<DoughManager>();
+		pdm.isCookie = false;
+		pdm.createDoughOnStartup = true;
+		pdm.bingDough = false;
+		pdm.fingerDrag = fd;
+		pdm.doughMat = Mat("DoughMat");
+		pdm.icingMat = Mat("IcingMat");
+		pdm.baseWidth = doughGrid;
+		pdm.baseHeight = doughGrid;
+		pdm.sizeX = doughSize;
+		pdm.sizeY = doughSize;
+
+		DoughCutter dc = pd.AddComponent<DoughCutter>();
+		dc.baseCutterScale = 16;
+		dc.cutterScale = 16;
+		dc.cutters = new Texture2D[cutterNames.Length];
+		for (int i = 0; i < cutterNames.Length; i++)
+			dc.cutters[i] = CutterMask("CutterMask_" + cutterNames[i]);
+		dc.cookieMaterial = Mat("CookieMat");
+		dc.cookieMaterial.SetTextureOffset("_SidewaysTexture", Vector2.zero);
+		dc.cookieMaterial.SetFloat("_Bakedness", 0);
+		dc.cookieColour = Linear01();
+		dc.cookieBurnt = Linear01();
+		// Cut cookies wait on the tray (left of Bing's cookie on it), go into the oven and out on
+		// Flop's tray, onto Flop's rack, then wait on the cooling rack to be decorated.
+		dc.cookieTrayTargets = Targets("CookieTrayTarget", gm.cookieTray, -0.5f, -0.05f);
+		dc.coolingRackTargets = Targets("CoolingRackTarget", gm.coolingRack, -0.3f, 0.3f);
+		dc.flopsTrayTargets = Targets("FlopsTrayTarget", flopTray, -0.3f, 0.3f);
+		dc.flopsCoolingRackTargets = Targets("FlopsCoolingRackTarget", flopRack, -0.3f, 0.3f);
+
+		// Bing's dough in front of Bing; it takes no touches, so it stays off the Dough and Table layers.
+		GameObject bd = Obj("BingDough", null, new Vector3(3, 0, 0.8f));
+		DoughManager bdm = bd.AddComponent<DoughManager>();
+		bdm.isCookie = false;
+		bdm.createDoughOnStartup = true;
+		bdm.bingDough = true;
+		bdm.fingerDrag = null;
+		bdm.doughMat = Mat("BingDoughMat");
+		bdm.icingMat = Mat("BingIcingMat");
+		bdm.baseWidth = doughGrid;
+		bdm.baseHeight = doughGrid;
+		bdm.sizeX = 1.5f;
+		bdm.sizeY = 1.5f;
+
+		gm.playerDough = pdm;
+		gm.bingDough = bdm;
+		gm.fingerDrag = fd;
+
+		// The tools are placed in the dough's local space, so their parent sits where the dough
+		// is; it is not the dough itself, which is hidden after baking while the tools go on.
+		GameObject tools = Obj("Tools");
+		ToolManager tm = Obj("ToolManager").AddComponent<ToolManager>();
+		int n = (int)GameManager.eFingerTool.EFA_NUM;
+		tm.tools = new GameObject[n];
+		tm.toolPositionLerp = new float[n];
+		tm.toolRotationLerp = new float[n];
+		for (int i = 0; i < n; i++) {
+			tm.toolPositionLerp[i] = 0.3f;
+			tm.toolRotationLerp[i] = 0.2f;
+		}
+		tm.cookieCutHoldTime = 0.6f;
+		tm.cookieCutDriftLimit = 2;
+		tm.holdMoveScale = 0.2f;
+		tm.holdCutScale = 0.5f;
+		tm.rollThreshold = 2;
+
+		tm.tools[(int)GameManager.eFingerTool.EFA_CUT] = Tool("CutWheel", tools);
+		tm.tools[(int)GameManager.eFingerTool.EFA_ROLLING_PIN] = Tool("RollingPin", tools);
+
+		// One cookie is 16 of the 128 cells: 3 * 16 / 128 units across.
+		float cookieWidth = doughSize * dc.baseCutterScale / doughGrid;
+		tm.cutters = new GameObject[cutterNames.Length];
+		for (int i = 0; i < cutterNames.Length; i++)
+			tm.cutters[i] = Cutter("Cutter_" + cutterNames[i], tools, cookieWidth);
+		tm.tools[(int)GameManager.eFingerTool.EFA_COOKIE_CUTTER] = tm.cutters[3];
+
+		tm.icingTubes = new GameObject[6];
+		for (int i = 0; i < tm.icingTubes.Length; i++)
+			tm.icingTubes[i] = Tool("IcingTube_" + i, tools);
+		tm.tools[(int)GameManager.eFingerTool.EFA_ICING] = tm.icingTubes[0];
+
+		// The shaker: its mesh is swapped for the picked one, its "Shake" clip starts and stops the
+		// shaking, and the sprinkles leave from the holes above it.
+		GameObject shakerTool = Tool("ShakerTool", tools);
+		shakerTool.AddComponent<MeshFilter>().mesh = new Mesh();
+		shakerTool.AddComponent<ShakerTrigger>();
+		RuntimeAnimatorController shakeCtl = new RuntimeAnimatorController("ShakerController");
+		shakeCtl.State("Idle", 1f, true);
+		shakeCtl.State("Shake", 0.6f).Event(0.05f, "StartShaking").Event(0.55f, "StopShake").Then("Idle");
+		tm.shakerAnim = Anim(shakerTool, shakeCtl);
+		tm.shakerRootObject = shakerTool;
+		tm.tools[(int)GameManager.eFingerTool.EFA_SPRINKLES] = shakerTool;
+
+		GameObject shakerMeshes = Obj("ShakerMeshes");
+		string[] shakerNames = { "100s", "100sChoc", "SilverBalls", "MultiBalls" };
+		tm.shakers = new GameObject[shakerNames.Length];
+		for (int i = 0; i < shakerNames.Length; i++) {
+			tm.shakers[i] = Obj("ShakerMesh_" + shakerNames[i], shakerMeshes);
+			Mesh m = new Mesh();
+			m.name = "Shaker_" + shakerNames[i];
+			tm.shakers[i].AddComponent<MeshFilter>().mesh = m;
+		}
+
+		GameObject shakerObj = Obj("Shaker");
+		Shaker sh = shakerObj.AddComponent<Shaker>();
+		sh.table = table;
+		sh.shakerPool = Obj("ShakerPool", shakerObj);
+		sh.maxTotalSprinkles = 100;
+		sh.sprinklePoints = new GameObject[] {
+			Obj("SprinklePoint_0", shakerTool, new Vector3(-0.04f, 0.6f, 0)),
+			Obj("SprinklePoint_1", shakerTool, new Vector3(0.04f, 0.6f, 0)),
+			Obj("SprinklePoint_2", shakerTool, new Vector3(0, 0.6f, 0.04f)) };
+		sh.hundredsFX = Obj("HundredsFX", shakerTool, new Vector3(0, 0.6f, 0)).AddComponent<ParticleSystem>();
+		sh.hundredsFXChoc = Obj("HundredsFXChoc", shakerTool, new Vector3(0, 0.6f, 0)).AddComponent<ParticleSystem>();
+		sh.sprinkleRate = new float[(int)Shaker.eSprinkles.ES_NUM];
+		for (int i = 0; i < sh.sprinkleRate.Length; i++)
+			sh.sprinkleRate[i] = i <= (int)Shaker.eSprinkles.ES_SPRINKLES04 ? 30 : 10;
+
+		sh.hundredsPrefabs = new GameObject[] { Sprinkle("Sprinkle_100s") };
+		sh.hundredsPrefabsChoc = new GameObject[] { Sprinkle("Sprinkle_100sChoc") };
+		sh.ballsSilverPrefabs = new GameObject[] { Sprinkle("Sprinkle_SilverBall") };
+		sh.ballsMultiPrefabsChoc = new GameObject[] { Sprinkle("Sprinkle_MultiBall") };
+		sh.strawberryPrefabs = new GameObject[] { Piece("Piece_Strawberry") };
+		sh.raisinsPrefabs = new GameObject[] { Piece("Piece_Raisin") };
+		sh.blueberriesPrefabs = new GameObject[] { Piece("Piece_Blueberry") };
+		sh.carrotChunksPrefabs = new GameObject[] { Piece("Piece_Carrot") };
+		sh.chocChipPrefabs = new GameObject[] { Piece("Piece_ChocChip") };
+		sh.whiteChocChipPrefabs = new GameObject[] { Piece("Piece_WhiteChocChip") };
+		sh.chocButtonPrefabs = new GameObject[] { Piece("Piece_ChocButton") };
+		sh.whiteButtonPrefabs = new GameObject[] { Piece("Piece_WhiteButton") };
+		sh.cherryPrefabs = new GameObject[] { Piece("Piece_Cherry") };
+
+		Session.Watch("dough", DoughMeasure);
+		Session.Watch("decorations", DecorationMeasure);
+	}
+
+	// The player's dough: summed and peak height of its grid, how far it was rolled and pushed.
+	static string DoughMeasure() {
+		DoughModifier m = gm.playerDough.doughDMod;
+		if (m == null || m.h0 == null) return "none";
+		float total = 0, peak = 0;
+		foreach (float h in m.h0) {
+			total += h;
+			if (h > peak) peak = h;
+		}
+		System.Globalization.CultureInfo inv = System.Globalization.CultureInfo.InvariantCulture;
+		return "total " + total.ToString("0.00", inv) + " peak " + peak.ToString("0.000", inv)
+			+ " rolled " + m.doughRollingAmount.ToString("0.0", inv) + " pushed " + m.doughPushingAmount.ToString("0.0", inv);
+	}
+
+	// What the decorating shook or placed on the cookie in hand, and what lies on the table.
+	static string DecorationMeasure() {
+		DoughManager d = gm.activeDough;
+		if (d == null || d == gm.playerDough || Shaker.sInst == null) return "none";
+		return d.name + " " + d.totalNumShook + " (" + d.totalNumSprinklesShook + " shaken), table " + Shaker.sInst.tableChunkPool.__poolCount;
+	}
+
+	static FingerDrag.VelLimiter Limiter(float start, float extendLimit, float minLevel) {
+		FingerDrag.VelLimiter l = new FingerDrag.VelLimiter();
+		l.start = start;
+		l.extendLimit = extendLimit;
+		l.minLevel = minLevel;
+		return l;
+	}
+
+	// A blank, fully opaque square mask: the whole square, less its one-cell rim, is cut.
+	static Texture2D CutterMask(string name) {
+		Texture2D t = new Texture2D(64, 64, TextureFormat.RGBA32, false);
+		t.name = name;
+		return t;
+	}
+
+	// The two cookies' places on a prop, side by side, just above it.
+	static GameObject[] Targets(string name, GameObject parent, float x0, float x1) {
+		return new GameObject[] {
+			Obj(name + "_0", parent, new Vector3(x0, 0.05f, 0)),
+			Obj(name + "_1", parent, new Vector3(x1, 0.05f, 0)) };
+	}
+
+	// A visible tool that fades in and out (ObjectFader hides it in its Awake).
+	static GameObject Tool(string name, GameObject parent) {
+		GameObject go = Obj(name, parent);
+		go.AddComponent<MeshRenderer>().material = Mat(name + "Mat");
+		go.AddComponent<ObjectFader>();
+		return go;
+	}
+
+	// A cookie cutter: pressed on its own collider (tag and layer CookieCutter), a coloured button
+	// (body and edge are materials 1 and 2), a shadow and an icon.
+	static GameObject Cutter(string name, GameObject parent, float width) {
+		GameObject go = Tool(name, parent);
+		go.layer = LayerMask.NameToLayer("CookieCutter");
+		go.tag = "CookieCutter";
+		go.AddComponent<BoxCollider>().size = new Vector3(width, width, width);
+		CookieCutter cc = go.AddComponent<CookieCutter>();
+		cc.offset = Vector3.zero;
+		cc.buttonCol = Tool(name + "_Button", go);
+		cc.buttonCol.GetComponent<MeshRenderer>().materials = new Material[] {
+			Mat(name + "_ButtonBase"), Mat(name + "_ButtonBody"), Mat(name + "_ButtonEdge") };
+		cc.shadow = Tool(name + "_Shadow", go);
+		cc.buttonIcon = Tool(name + "_Icon", go);
+		cc.buttonIconAux = Tool(name + "_IconAux", go);
+		return go;
+	}
+
+	// A shaken sprinkle: falls from the shaker's hole onto whatever lies under it.
+	static GameObject Sprinkle(string name) {
+		GameObject go = Prefab(name);
+		go.AddComponent<PoolObject>();
+		go.AddComponent<MeshRenderer>().material = Mat(name + "Mat");
+		go.AddComponent<ObjectFader>();
+		go.AddComponent<SprinkleMover>();
+		return go;
+	}
+
+	// A placed piece: put down and moved by the finger; its child 0 is the bigger trigger the
+	// finger picks it up by.
+	static GameObject Piece(string name) {
+		GameObject go = Prefab(name);
+		go.layer = LayerMask.NameToLayer("Chunks");
+		go.tag = "Chunk";
+		go.AddComponent<PoolObject>();
+		go.AddComponent<MeshRenderer>().material = Mat(name + "Mat");
+		go.AddComponent<ObjectFader>();
+		go.AddComponent<ChunkManager>();
+		go.AddComponent<BoxCollider>().size = new Vector3(0.05f, 0.03f, 0.05f);
+		Box(name + "_Trigger", go, Vector3.zero, new Vector3(0.1f, 0.06f, 0.1f), "ChunkTrigger", "ChunkTrigger");
+		return go;
+	}
+}
