@@ -259,10 +259,11 @@ public static partial class Kitchen {
 		introFrame.SetActive(false);
 		gm.introFrame = introFrame;
 
-		// The flour puff over the logo: Bing pops up, the camera pulls back, a hello.
+		// The flour puff over the logo: Bing pops up, the camera pulls back (once it has come down
+		// to the logo, about 3.5 s in), a hello.
 		RuntimeAnimatorController flour = new RuntimeAnimatorController("FlourFrame");
 		flour.State("FlourIdle", 1, true);
-		flour.State("FlourInit", 6).Event(1.5f, "IntroFlourDot").Event(3.5f, "Event_PullBackCamera").Event(4.5f, "IntroWelcomeVoice")
+		flour.State("FlourInit", 6.5f).Event(2, "IntroFlourDot").Event(4.5f, "Event_PullBackCamera").Event(5.5f, "IntroWelcomeVoice")
 			.Then("FlourIdle");
 		GameObject flourFrame = Obj("flourFrame", null, new Vector3(0, 2, 1));
 		Anim(flourFrame, flour);

@@ -173,17 +173,29 @@ public static partial class Kitchen {
 		Session.Watch("decorations", DecorationMeasure);
 	}
 
-	// The player's dough: summed and peak height of its grid, how far it was rolled and pushed.
+	// The player's dough: summed and peak height of its grid, the cells it covers, its centre of
+	// mass in grid cells, and how far it was rolled and pushed.
 	static string DoughMeasure() {
 		DoughModifier m = gm.playerDough.doughDMod;
 		if (m == null || m.h0 == null) return "none";
-		float total = 0, peak = 0;
-		foreach (float h in m.h0) {
+		float total = 0, peak = 0, cx = 0, cy = 0;
+		int area = 0;
+		for (int i = 0; i < m.h0.Length; i++) {
+			float h = m.h0[i];
+			if (h <= 0) continue;
 			total += h;
+			cx += h * (i % m.meshWidthV);
+			cy += h * (i / m.meshWidthV);
 			if (h > peak) peak = h;
+			if (h > 0.001f) area++;
+		}
+		if (total > 0) {
+			cx /= total;
+			cy /= total;
 		}
 		System.Globalization.CultureInfo inv = System.Globalization.CultureInfo.InvariantCulture;
-		return "total " + total.ToString("0.00", inv) + " peak " + peak.ToString("0.000", inv)
+		return "total " + total.ToString("0.00", inv) + " peak " + peak.ToString("0.000", inv) + " area " + area
+			+ " centre (" + cx.ToString("0", inv) + "," + cy.ToString("0", inv) + ")"
 			+ " rolled " + m.doughRollingAmount.ToString("0.0", inv) + " pushed " + m.doughPushingAmount.ToString("0.0", inv);
 	}
 

@@ -4,6 +4,7 @@ using UnityEngine;
 public static partial class Kitchen {
 	// Materials shared by every ButtonSelectorController (a Wub): index 0 unselected, 1 selected.
 	static Material[] hudBorderStates, hudMainStates, hudGlowStates;
+	static System.Collections.Generic.List<GameObject> hudSelectors;
 
 	// The HUD sits far behind the kitchen, looking along +z. ToolHUDManager moves the panels in
 	// world space: the side panels to x = -/+ the left screen edge, the middle panel to y = 0 at
@@ -13,6 +14,7 @@ public static partial class Kitchen {
 		hudBorderStates = new Material[] { Mat("hudBorder"), Mat("hudBorderSelected") };
 		hudMainStates = new Material[] { Mat("hudMain"), Mat("hudMainSelected") };
 		hudGlowStates = new Material[] { Mat("hudGlow"), Mat("hudGlowSelected") };
+		hudSelectors = new System.Collections.Generic.List<GameObject>();
 
 		GameObject hud = Obj("HUDCamera", null, new Vector3(0f, 0f, -100f));
 		hud.layer = LayerMask.NameToLayer("HUD3D");
@@ -114,6 +116,30 @@ public static partial class Kitchen {
 		alert.AddComponent<ObjectFader>();
 
 		BuildTextPages();
+
+		Session.Watch("hud picked", HudPicked);
+		Session.Watch("parents page", ParentsPage);
+	}
+
+	// The selector buttons that show their selected look (Wub's main material slot).
+	static string HudPicked() {
+		string s = "";
+		foreach (GameObject b in hudSelectors) {
+			GameObject main = b.FindChild("mainSelection");
+			if (main.GetComponent<Renderer>().sharedMaterials[1] == hudMainStates[1]) s += (s.Length > 0 ? " " : "") + b.name;
+		}
+		return s.Length > 0 ? s : "none";
+	}
+
+	// The text page on show, and whether the loader behind the parents' area is blurred.
+	static string ParentsPage() {
+		string s = "none";
+		TextPageController tpc = TextPageController.sInst;
+		if (tpc != null && tpc.PageActive())
+			foreach (GameObject p in tpc.pages)
+				if (p.activeSelf) s = p.name;
+		if (Loader.sInst != null) s += ", loader blur " + (Loader.sInst.blurOverlay.color.a > 0f ? "on" : "off");
+		return s;
 	}
 
 	static GameObject HudPanel(string name, GameObject hud, Vector3 localPos) {
@@ -152,6 +178,7 @@ public static partial class Kitchen {
 		bsc.borderSelectionStates = hudBorderStates;
 		bsc.mainSelectionStates = hudMainStates;
 		bsc.mainSelectionGlowStates = hudGlowStates;
+		hudSelectors.Add(button);
 		return button;
 	}
 

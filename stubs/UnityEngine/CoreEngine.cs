@@ -171,7 +171,6 @@ namespace UnityEngine
 			EngineTicks();
 			EachBehaviour(2);
 			EachBehaviour(3);
-			guiClick = null;
 			RunCoroutines(true);
 			ProcessDestroys();
 		}
