@@ -49,7 +49,6 @@ public static partial class Kitchen {
 
 		RuntimeAnimatorController tools = FlopToolClips();
 		fac.rigRoot = Obj("rigRoot", flop);
-		fac.flopStart = new GameObject[0];
 		fac.gloves = new GameObject[] { Obj("gloveHandL", flop, new Vector3(-0.4f, 1, 0)), Obj("gloveHandR", flop, new Vector3(0.4f, 1, 0)) };
 		fac.tool_gloveL = Obj("tool_gloveL", flop, new Vector3(-0.3f, 0.9f, -0.4f));
 		fac.tool_gloveR = Obj("tool_gloveR", flop, new Vector3(0.3f, 0.9f, -0.4f));
@@ -62,8 +61,6 @@ public static partial class Kitchen {
 		fac.stool_nearSink = Obj("stool_nearSink", flop, new Vector3(-1, 0, 1.5f));
 		foreach (GameObject tool in new GameObject[] { fac.tool_gloveL, fac.tool_gloveR, fac.tool_tray, fac.tool_rack, fac.tool_bowl })
 			Anim(tool, tools);
-		fac.forceSmile = false;
-		fac.minimumRequestInterval = 3;
 
 		// The oven on the left wall: its door is one of Flop's tools, and it smokes.
 		GameObject oven = Obj("Oven", null, new Vector3(-8, 1, 4));

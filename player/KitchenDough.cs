@@ -171,39 +171,69 @@ public static partial class Kitchen {
 
 		Session.Watch("dough", DoughMeasure);
 		Session.Watch("decorations", DecorationMeasure);
+		Session.Watch("DEBUGFINGER", delegate {
+			System.Reflection.BindingFlags bf = System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.Instance;
+			object[] fs = (object[])typeof(FingerDrag).GetField("fingers", bf).GetValue(FingerDrag.sInst);
+			if (fs == null) return "-";
+			object f = fs[0];
+			string r = "";
+			foreach (string n in new string[] { "state", "touching", "doughTouch", "dragableTouch", "touchWasHUD", "doughTouchPoint" })
+				r += n + "=" + f.GetType().GetField(n, bf).GetValue(f) + " ";
+			return r + " active=" + FingerDrag.sInst.__activeFingers + " bingMoment=" + gm.IsBingMoment() + " hudTrans=" + ToolHUDManager.sInst.IsTransitioningQuickly();
+		});
 	}
 
-	// The player's dough: summed and peak height of its grid, the cells it covers, its centre of
-	// mass in grid cells, and how far it was rolled and pushed.
+	// The player's dough: summed and peak height of its grid, the cells it covers, the empty cells
+	// between dough in the same row (a cut groove, a cookie's hole), its centre of mass in grid
+	// cells, and how far it was rolled and pushed.
 	static string DoughMeasure() {
 		DoughModifier m = gm.playerDough.doughDMod;
 		if (m == null || m.h0 == null) return "none";
 		float total = 0, peak = 0, cx = 0, cy = 0;
-		int area = 0;
-		for (int i = 0; i < m.h0.Length; i++) {
-			float h = m.h0[i];
-			if (h <= 0) continue;
-			total += h;
-			cx += h * (i % m.meshWidthV);
-			cy += h * (i / m.meshWidthV);
-			if (h > peak) peak = h;
-			if (h > 0.001f) area++;
+		int area = 0, gaps = 0, w = m.meshWidthV;
+		for (int y = 0; y < m.h0.Length / w; y++) {
+			int first = -1, last = -1;
+			for (int x = 0; x < w; x++) {
+				float h = m.h0[y * w + x];
+				if (h > 0) {
+					total += h;
+					cx += h * x;
+					cy += h * y;
+					if (h > peak) peak = h;
+				}
+				if (h > 0.001f) {
+					area++;
+					if (first < 0) first = x;
+					last = x;
+				}
+			}
+			if (first >= 0) gaps += last - first + 1;
 		}
+		gaps -= area;
 		if (total > 0) {
 			cx /= total;
 			cy /= total;
 		}
 		System.Globalization.CultureInfo inv = System.Globalization.CultureInfo.InvariantCulture;
-		return "total " + total.ToString("0.00", inv) + " peak " + peak.ToString("0.000", inv) + " area " + area
-			+ " centre (" + cx.ToString("0", inv) + "," + cy.ToString("0", inv) + ")"
+		return "total " + total.ToString("0.00", inv) + " peak " + peak.ToString("0.000", inv) + " area " + area + " gaps " + gaps
+			+ " centre (" + cx.ToString("0.0", inv) + "," + cy.ToString("0.0", inv) + ")"
 			+ " rolled " + m.doughRollingAmount.ToString("0.0", inv) + " pushed " + m.doughPushingAmount.ToString("0.0", inv);
 	}
 
-	// What the decorating shook or placed on the cookie in hand, and what lies on the table.
+	// The cookie being decorated: its icing (vertices coloured away from white, and the icing's
+	// summed height), what was shaken or placed on it, and what lies on the table.
 	static string DecorationMeasure() {
 		DoughManager d = gm.activeDough;
-		if (d == null || d == gm.playerDough || Shaker.sInst == null) return "none";
-		return d.name + " " + d.totalNumShook + " (" + d.totalNumSprinklesShook + " shaken), table " + Shaker.sInst.tableChunkPool.__poolCount;
+		if (d == null || d == gm.playerDough || d.icingDMod == null || d.icingDMod.cols == null || Shaker.sInst == null) return "none";
+		int coloured = 0;
+		foreach (Color32 c in d.icingDMod.cols)
+			if (c.r != 255 || c.g != 255 || c.b != 255) coloured++;
+		float icing = 0;
+		foreach (Vector3 v in d.icingDMod.verts)
+			if (v.y > 0) icing += v.y;
+		System.Globalization.CultureInfo inv = System.Globalization.CultureInfo.InvariantCulture;
+		return d.name + " icing " + coloured + " coloured, height " + icing.ToString("0.000", inv)
+			+ ", decorations " + d.totalNumShook + " (" + d.totalNumSprinklesShook + " shaken), table " + Shaker.sInst.tableChunkPool.__poolCount;
 	}
 
 	static FingerDrag.VelLimiter Limiter(float start, float extendLimit, float minLevel) {

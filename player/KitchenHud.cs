@@ -121,13 +121,11 @@ public static partial class Kitchen {
 		Session.Watch("parents page", ParentsPage);
 	}
 
-	// The selector buttons that show their selected look (Wub's main material slot).
+	// The selector buttons that show their selected look (Wub doubles the shadow's offset).
 	static string HudPicked() {
 		string s = "";
-		foreach (GameObject b in hudSelectors) {
-			GameObject main = b.FindChild("mainSelection");
-			if (main.GetComponent<Renderer>().sharedMaterials[1] == hudMainStates[1]) s += (s.Length > 0 ? " " : "") + b.name;
-		}
+		foreach (GameObject b in hudSelectors)
+			if (b.FindChild("shadowOverlay").transform.localPosition.x > 0.06f) s += (s.Length > 0 ? " " : "") + b.name;
 		return s.Length > 0 ? s : "none";
 	}
 

@@ -1384,7 +1384,7 @@ public class ToolHUDManager : MonoBehaviour {
 		transitionTime = transitionSpeed;
 	}
 
-	public void ShowPresentationMenu(bool force = false) {
+	public void ShowPresentationMenu(bool force = true) {
 		Global.DebugLog("Show Presentation Menu");
 
 		// Forcing jumps straight to OFF and rebuilds the main menu, so it slides in without first

@@ -42,8 +42,7 @@ public class UIFader : MonoBehaviour
 		}
 		if (fadeDir > 0)
 		{
-			// A fade-out uses the time given to the last SetFader call. A fade-in always uses the
-			// inspector fadeTime.
+			// Both directions use the time given to the last SetFader call.
 			fadeValue += dt/currFadeTime;
 			if (fadeValue >= 1)
 			{
@@ -56,7 +55,7 @@ public class UIFader : MonoBehaviour
 		}
 		else if (fadeDir < 0)
 		{
-			fadeValue -= dt/fadeTime;
+			fadeValue -= dt/currFadeTime;
 			if (fadeValue <= 0)
 			{
 				fadeValue = 0;
