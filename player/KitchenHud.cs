@@ -1,10 +1,11 @@
 // The Kitchen scene built in code: the 3D HUD (ToolHUDManager, its panels and named buttons) and the parents' text pages.
+using System.Collections.Generic;
 using UnityEngine;
 
 public static partial class Kitchen {
 	// Materials shared by every ButtonSelectorController (a Wub): index 0 unselected, 1 selected.
 	static Material[] hudBorderStates, hudMainStates, hudGlowStates;
-	static System.Collections.Generic.List<GameObject> hudSelectors;
+	static List<GameObject> hudSelectors;
 
 	// The HUD sits far behind the kitchen, looking along +z. ToolHUDManager moves the panels in
 	// world space: the side panels to x = -/+ the left screen edge, the middle panel to y = 0 at
@@ -14,7 +15,7 @@ public static partial class Kitchen {
 		hudBorderStates = new Material[] { Mat("hudBorder"), Mat("hudBorderSelected") };
 		hudMainStates = new Material[] { Mat("hudMain"), Mat("hudMainSelected") };
 		hudGlowStates = new Material[] { Mat("hudGlow"), Mat("hudGlowSelected") };
-		hudSelectors = new System.Collections.Generic.List<GameObject>();
+		hudSelectors = new List<GameObject>();
 
 		GameObject hud = Obj("HUDCamera", null, new Vector3(0f, 0f, -100f));
 		hud.layer = LayerMask.NameToLayer("HUD3D");

@@ -5,7 +5,7 @@ using UnityEngine;
 /// </summary>
 public class VoiceDataHelper : MonoBehaviour {
 	public void PlayBingVoice(string animName) {
-		VoiceData.sInst.PlayFlopVoice(animName, -1);
+		VoiceData.sInst.PlayBingVoice(animName, -1);
 	}
 	
 	public void PlayFlopVoice(string animName) {
