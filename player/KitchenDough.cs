@@ -50,8 +50,10 @@ public static partial class Kitchen {
 		pdm.sizeY = doughSize;
 
 		DoughCutter dc = pd.AddComponent<DoughCutter>();
-		dc.baseCutterScale = 16;
-		dc.cutterScale = 16;
+		// A cookie is 32 of the dough's 128 cells across (its own grid 31), so the icing brush
+		// (DoughModifier.icingThicknessFrac of the cookie grid) reaches 0.8 cells from the finger.
+		dc.baseCutterScale = 32;
+		dc.cutterScale = 32;
 		dc.cutters = new Texture2D[cutterNames.Length];
 		for (int i = 0; i < cutterNames.Length; i++)
 			dc.cutters[i] = CutterMask("CutterMask_" + cutterNames[i]);
@@ -62,10 +64,10 @@ public static partial class Kitchen {
 		dc.cookieBurnt = Linear01();
 		// Cut cookies wait on the tray (left of Bing's cookie on it), go into the oven and out on
 		// Flop's tray, onto Flop's rack, then wait on the cooling rack to be decorated.
-		dc.cookieTrayTargets = Targets("CookieTrayTarget", gm.cookieTray, -0.5f, -0.05f);
-		dc.coolingRackTargets = Targets("CoolingRackTarget", gm.coolingRack, -0.3f, 0.3f);
-		dc.flopsTrayTargets = Targets("FlopsTrayTarget", flopTray, -0.3f, 0.3f);
-		dc.flopsCoolingRackTargets = Targets("FlopsCoolingRackTarget", flopRack, -0.3f, 0.3f);
+		dc.cookieTrayTargets = Targets("CookieTrayTarget", gm.cookieTray, -0.55f, 0.05f);
+		dc.coolingRackTargets = Targets("CoolingRackTarget", gm.coolingRack, -0.5f, 0.5f);
+		dc.flopsTrayTargets = Targets("FlopsTrayTarget", flopTray, -0.5f, 0.5f);
+		dc.flopsCoolingRackTargets = Targets("FlopsCoolingRackTarget", flopRack, -0.5f, 0.5f);
 
 		// Bing's dough in front of Bing; it takes no touches, so it stays off the Dough and Table layers.
 		GameObject bd = Obj("BingDough", null, new Vector3(3, 0, 0.8f));
@@ -106,7 +108,7 @@ public static partial class Kitchen {
 		tm.tools[(int)GameManager.eFingerTool.EFA_CUT] = Tool("CutWheel", tools);
 		tm.tools[(int)GameManager.eFingerTool.EFA_ROLLING_PIN] = Tool("RollingPin", tools);
 
-		// One cookie is 16 of the 128 cells: 3 * 16 / 128 units across.
+		// One cookie is 32 of the 128 cells: 3 * 32 / 128 units across.
 		float cookieWidth = doughSize * dc.baseCutterScale / doughGrid;
 		tm.cutters = new GameObject[cutterNames.Length];
 		for (int i = 0; i < cutterNames.Length; i++)

@@ -231,9 +231,9 @@ public class FlopAnimationController : MonoBehaviour {
 			
 			case FlopAnimationManager.eFlopState.EFS_IDLE_M :
 			case FlopAnimationManager.eFlopState.EFS_TABLE_IDLE_M :
-				// Random.Range with ints excludes the upper bound, giving 1 to 10. A forced index
+				// Random.Range with ints excludes the upper bound, giving 0 to 12. A forced index
 				// overrides it once and is then cleared.
-				stateIndex = Random.Range(1, 11);
+				stateIndex = Random.Range(0, 13);
 					
 				if (forcedStateIndex >= 0) {
 					stateIndex = forcedStateIndex;
@@ -353,8 +353,7 @@ public class FlopAnimationController : MonoBehaviour {
 
 				requestFlopInterest = false;
 
-				// Indices 11 and 12 only come from forcedStateIndex. Outside the menu they become
-				// 0, the chair group.
+				// Outside the menu indices 11 and 12 become 0, the chair group.
 				if (!ToolHUDManager.sInst.IsMainMenuActive()) {
 					if (stateIndex == 11 || stateIndex == 12)
 						stateIndex = 0;			//	jump to chair jump if not menu state
