@@ -1423,7 +1423,8 @@ public class ToolHUDManager : MonoBehaviour {
 		// The timer is set before SetMenu, unlike the other Show methods. SetMenu only reads
 		// targetState, so the order makes no difference to which buttons are shown.
 		targetState		= eState.ES_MENU_DOWN;
-		transitionTime = transitionSpeed;
+		// Already down, nothing slides: a restarted timer would never run down.
+		transitionTime = state != targetState ? transitionSpeed : 0f;
 		if (state == eState.ES_MENU_OFF) {
 			SetMenu();
 		}
