@@ -71,6 +71,7 @@ public static class Session {
 			case "gui": Gui(rest); break;
 			case "call": Call(a[1], a.Length > 2 ? line.Substring(line.IndexOf(a[1]) + a[1].Length).Trim() : null); break;
 			case "print": Dump(); break;
+			case "seed": UnityEngine.Random.seed = int.Parse(a[1]); break;
 			default: Error("unknown command " + a[0]); break;
 			}
 		} catch (IndexOutOfRangeException) {
