@@ -151,5 +151,6 @@ public static partial class Kitchen {
 	// Links between objects of different builders, made once all four have run.
 	static void Wire() {
 		gm.GetComponent<TouchDebug>().dough = gm.playerDough.gameObject;
+		Session.Watch("chickie timer", delegate { return CastClipName(gm.chickieTimer, 0); });
 	}
 }

@@ -316,8 +316,8 @@ public static partial class Kitchen {
 		// The chickie timer by the oven. Its clip is the bake: start, the earliest the cookies can
 		// come out, the smoke warning, and the ring when they are burnt.
 		RuntimeAnimatorController timer = new RuntimeAnimatorController("ChickieTimer");
-		timer.State("ChickieTimerOffscreen", 1, true);
-		timer.State("ChickieTimerFull", timerFinished + 0.5f).Event(timerStart, "ChickieTimerStart")
+		CastClip(timer, "ChickieTimerOffscreen", 1, true);
+		CastClip(timer, "ChickieTimerFull", timerFinished + 0.5f).Event(timerStart, "ChickieTimerStart")
 			.Event(timerMinFinish, "ChickieTimerMinFinishTime").Event(timerNearBurnt, "ChickieTimerNearBurnt")
 			.Event(timerFinished, "ChickieTimerFinished");
 		GameObject chickieTimer = Obj("chickieTimer", null, new Vector3(-7, 1.6f, 3.4f));

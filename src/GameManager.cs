@@ -672,9 +672,6 @@ public class GameManager : MonoBehaviour
 
                 // Hide timer delayed - leave control for a while
                 chickieTimer.GetComponent<Animator>().Play("ChickieTimerOffscreen");
-                // The animator is deactivated straight after starting the offscreen clip, so the
-                // hide is effectively immediate.
-                chickieTimer.SetActive(false);
 
                 cookieDecoratingIndex = 0;
                 // Any gloves track from before baking is cancelled.
