@@ -152,5 +152,11 @@ public static partial class Kitchen {
 	static void Wire() {
 		gm.GetComponent<TouchDebug>().dough = gm.playerDough.gameObject;
 		Session.Watch("chickie timer", delegate { return CastClipName(gm.chickieTimer, 0); });
+		Session.Watch("cookies follow", delegate {
+			string s = "";
+			foreach (GameObject c in gm.playerDough.GetComponent<DoughCutter>().cookies)
+				s += " " + (c && c.GetComponent<ObjectTracker>().trackedObject ? c.GetComponent<ObjectTracker>().trackedObject.name : "-");
+			return s.Trim();
+		});
 	}
 }

@@ -1738,7 +1738,7 @@ public class GameManager : MonoBehaviour
         Shaker.sInst.ClearTableDecorations();
 
         // A single cookie uses the central presentation target instead of the per-slot list.
-        if (playerDough.dc.cookies.Length == 1)
+        if (GetCookiesCut() == 1)
         {
             playerDough.dc.cookies[0].transform.localPosition = Vector3.zero;
             playerDough.dc.cookies[0].transform.localRotation = Quaternion.identity;
