@@ -111,10 +111,10 @@ public class DoughModifierFn
 			int veli = 0;
 			for(veli = 0;veli < velIterations;veli++)
 			{
-				// A forward pass starts at vertex (1,1). A backward pass starts at the last vertex
-				// of the second-to-last row and walks down and left, so dough is pushed in the
-				// order of the sweep.
-				idx = (forward?(meshWidthV + 1):(meshWidthV*(meshHeightV-1)-1));
+				// A forward pass starts at vertex (1,1). A backward pass starts at the last inner
+				// vertex of the second-to-last row and walks down and left, so dough is pushed in
+				// the order of the sweep.
+				idx = (forward?(meshWidthV + 1):(meshWidthV*(meshHeightV-1)-2));
 				vidx = idx*2;//reset every overall dough mesh pass
 				
 				int iStart = (forward?1:meshWidth-1);
