@@ -102,6 +102,18 @@ public static partial class Kitchen {
 			cs.cameraMarks[i].cameraPos = Obj(t + "_Pos", markRoot, marks[i, 0]);
 			cs.cameraMarks[i].cameraTarget = Obj(t + "_Target", markRoot, marks[i, 1]);
 		}
+		// The last mark the camera stood on, its target's or one it was set on at once (which
+		// another target can replace in the same frame, before any arrival).
+		string onMark = "none";
+		Vector3 lastPos = cam.transform.position;
+		Session.Watch("camera on mark", delegate {
+			bool jumped = (cam.transform.position - lastPos).sqrMagnitude > 1;
+			lastPos = cam.transform.position;
+			foreach (CameraSystem.CameraMark m in cs.cameraMarks)
+				if ((jumped || m.target == cs.camTarget) && (m.cameraPos.transform.position - cam.transform.position).sqrMagnitude < 0.001f)
+					onMark = m.target.ToString();
+			return onMark;
+		});
 
 		GameObject canvas = Obj("Canvas");
 		canvas.layer = LayerMask.NameToLayer("UI");

@@ -268,7 +268,8 @@ public static partial class Kitchen {
 		gm.flourFrame = flourFrame;
 
 		// The mixing bowl by Flop: tapped (tag MoreDough) for more dough, which its
-		// "DeliverPlayerDough" trigger drops; the intro clip drops the first dough.
+		// "DeliverPlayerDough" trigger drops; the intro clip drops the first dough. Its DisableTrap
+		// logs each time the game puts it away.
 		RuntimeAnimatorController bowl = new RuntimeAnimatorController("MixingBowl");
 		bowl.State("BowlIdle", 1, true).OnTrigger("DeliverPlayerDough", "BowlDeliverPlayerDough").OnBool("BowlHighlight", true, "BowlHighlight");
 		bowl.State("BowlHighlight", 1, true).OnTrigger("DeliverPlayerDough", "BowlDeliverPlayerDough").OnBool("BowlHighlight", false, "BowlIdle");
@@ -277,8 +278,22 @@ public static partial class Kitchen {
 		GameObject mixingBowl = Box("mixingBowl", null, new Vector3(-2.6f, 0.4f, 0.3f), new Vector3(1, 0.8f, 1), "SceneMenuButton", "MoreDough");
 		Anim(mixingBowl, bowl);
 		mixingBowl.AddComponent<Trigger_Bowl>();
+		mixingBowl.AddComponent<DisableTrap>();
 		gm.mixingBowl = mixingBowl;
 		gm.mixingBowlDough = CastShown("mixingBowlDough", mixingBowl, new Vector3(0, 0.3f, 0));
+		Session.Watch("bing dough", BingDoughMeasure);
+	}
+
+	// Bing's dough, which Flop tips out in the intro: its summed height, the top of its mesh, and
+	// whether it is on show.
+	static string BingDoughMeasure() {
+		DoughModifier m = gm.bingDough.doughDMod;
+		if (m == null || m.h0 == null || m.mainMesh == null) return "none";
+		float total = 0, top = 0;
+		foreach (float h in m.h0) total += h;
+		foreach (Vector3 v in m.mainMesh.vertices) top = Mathf.Max(top, v.y);
+		System.Globalization.CultureInfo inv = System.Globalization.CultureInfo.InvariantCulture;
+		return "total " + total.ToString("0.00", inv) + " top " + top.ToString("0.000", inv) + (gm.bingDough.gameObject.activeInHierarchy ? " shown" : " hidden");
 	}
 
 	// ---- cutting, baking, cooling ----

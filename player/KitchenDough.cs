@@ -173,16 +173,6 @@ public static partial class Kitchen {
 
 		Session.Watch("dough", DoughMeasure);
 		Session.Watch("decorations", DecorationMeasure);
-		Session.Watch("DEBUGFINGER", delegate {
-			System.Reflection.BindingFlags bf = System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.Instance;
-			object[] fs = (object[])typeof(FingerDrag).GetField("fingers", bf).GetValue(FingerDrag.sInst);
-			if (fs == null) return "-";
-			object f = fs[0];
-			string r = "";
-			foreach (string n in new string[] { "state", "touching", "doughTouch", "dragableTouch", "touchWasHUD", "doughTouchPoint" })
-				r += n + "=" + f.GetType().GetField(n, bf).GetValue(f) + " ";
-			return r + " active=" + FingerDrag.sInst.__activeFingers + " bingMoment=" + gm.IsBingMoment() + " hudTrans=" + ToolHUDManager.sInst.IsTransitioningQuickly();
-		});
 	}
 
 	// The player's dough: summed and peak height of its grid, the cells it covers, the empty cells
@@ -190,7 +180,7 @@ public static partial class Kitchen {
 	// cells, and how far it was rolled and pushed.
 	static string DoughMeasure() {
 		DoughModifier m = gm.playerDough.doughDMod;
-		if (m == null || m.h0 == null) return "none";
+		if (m == null || m.meshWidthV == 0) return "none";
 		float total = 0, peak = 0, cx = 0, cy = 0;
 		int area = 0, gaps = 0, w = m.meshWidthV;
 		for (int y = 0; y < m.h0.Length / w; y++) {
@@ -226,7 +216,7 @@ public static partial class Kitchen {
 	// summed height), what was shaken or placed on it, and what lies on the table.
 	static string DecorationMeasure() {
 		DoughManager d = gm.activeDough;
-		if (d == null || d == gm.playerDough || d.icingDMod == null || d.icingDMod.cols == null || Shaker.sInst == null) return "none";
+		if (d == null || d == gm.playerDough || d.icingDMod == null || d.icingDMod.meshWidthV == 0) return "none";
 		int coloured = 0;
 		foreach (Color32 c in d.icingDMod.cols)
 			if (c.r != 255 || c.g != 255 || c.b != 255) coloured++;
@@ -286,9 +276,17 @@ public static partial class Kitchen {
 		return go;
 	}
 
+	// A pool's spare pieces are live copies of the prefab where it stands (PoolManager makes four
+	// at a time, active): under the table, out of reach of the finger's rays.
+	static GameObject PoolPrefab(string name) {
+		GameObject go = Prefab(name);
+		go.transform.position = new Vector3(0, -50, 0);
+		return go;
+	}
+
 	// A shaken sprinkle: falls from the shaker's hole onto whatever lies under it.
 	static GameObject Sprinkle(string name) {
-		GameObject go = Prefab(name);
+		GameObject go = PoolPrefab(name);
 		go.AddComponent<PoolObject>();
 		go.AddComponent<MeshRenderer>().material = Mat(name + "Mat");
 		go.AddComponent<ObjectFader>();
@@ -299,7 +297,7 @@ public static partial class Kitchen {
 	// A placed piece: put down and moved by the finger; its child 0 is the bigger trigger the
 	// finger picks it up by.
 	static GameObject Piece(string name) {
-		GameObject go = Prefab(name);
+		GameObject go = PoolPrefab(name);
 		go.layer = LayerMask.NameToLayer("Chunks");
 		go.tag = "Chunk";
 		go.AddComponent<PoolObject>();

@@ -120,6 +120,9 @@ public static partial class Kitchen {
 
 		Session.Watch("hud picked", HudPicked);
 		Session.Watch("parents page", ParentsPage);
+		Session.Watch("tool picked", delegate {
+			return ToolManager.sInst == null ? "none" : gm.fingerAction + " index " + gm.fingerActionIndex[(int)gm.fingerAction] + ", ToolManager " + ToolManager.sInst.currentTool;
+		});
 	}
 
 	// The selector buttons that show their selected look (Wub doubles the shadow's offset).

@@ -72,6 +72,7 @@ public static class Session {
 			case "call": Call(a[1], a.Length > 2 ? line.Substring(line.IndexOf(a[1]) + a[1].Length).Trim() : null); break;
 			case "print": Dump(); break;
 			case "seed": UnityEngine.Random.seed = int.Parse(a[1]); break;
+			case "focus": Engine.SendApplicationFocus(bool.Parse(a[1])); Step(); break;
 			default: Error("unknown command " + a[0]); break;
 			}
 		} catch (IndexOutOfRangeException) {
@@ -164,6 +165,7 @@ public static class Session {
 	static bool Convert(string s, Type t, out object v) {
 		v = null;
 		if (t == typeof(string)) v = s;
+		else if (t == typeof(string[])) v = new string[] { s };
 		else if (t == typeof(int)) { int i; if (int.TryParse(s, NumberStyles.Integer, inv, out i)) v = i; }
 		else if (t == typeof(float)) { float f; if (float.TryParse(s, NumberStyles.Float, inv, out f)) v = f; }
 		else if (t == typeof(bool)) { bool b; if (bool.TryParse(s, out b)) v = b; }
@@ -355,6 +357,7 @@ public static class Session {
 		foreach (AudioSource a in UnityEngine.Object.FindObjectsOfType<AudioSource>())
 			if (a.isPlaying && a.clip != null) sounds.Add(a.clip.name);
 		output.WriteLine("  playing: " + (sounds.Count > 0 ? string.Join(", ", sounds) : "nothing"));
+		output.WriteLine("  gui: debug menu " + (DebugMenu.activeMenu < 0 ? "closed" : "page " + DebugMenu.activeMenu) + "; drawn: " + (Engine.guiDrawn.Count > 0 ? string.Join(" ", Engine.guiDrawn) : "nothing"));
 		foreach (Watched w in watches) output.WriteLine("  " + w.label + ": " + w.last);
 		output.WriteLine("  files: " + (files.Count > 0 ? string.Join(", ", new List<string>(files.Keys).ConvertAll(f => Path.GetRelativePath(Engine.dataPath, f))) : "none"));
 	}

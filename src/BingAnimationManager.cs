@@ -465,8 +465,8 @@ public class BingAnimationManager : MonoBehaviour {
 	/// <summary>
 	/// Bing's next tool, written to GameManager.bingFingerAction: another one of the dough tools
 	/// before baking, and of the decorating tools after, starting with icing. Bing says which one he
-	/// needs when in dough or decorating. His animation is left alone; BingAndFlopChangeStateDecision
-	/// moves him to the tool's activity.
+	/// needs when in dough or decorating, unless the idle chatter is muted (FingerDrag.IsMutingIdle).
+	/// His animation is left alone; BingAndFlopChangeStateDecision moves him to the tool's activity.
 	/// </summary>
 	public void UpdateBingAction()
 	{
@@ -489,7 +489,7 @@ public class BingAnimationManager : MonoBehaviour {
 		Global.DebugLog("BING: Next tool: " + next);
 		GameManager.sInst.bingFingerAction = next;
 
-		if (GameManager.sInst.state == GameManager.eGameState.EGS_DOUGH || GameManager.sInst.state == GameManager.eGameState.EGS_DECORATING)
+		if ((GameManager.sInst.state == GameManager.eGameState.EGS_DOUGH || GameManager.sInst.state == GameManager.eGameState.EGS_DECORATING) && !FingerDrag.IsMutingIdle())
 			ConversationManager.sInst.PlayNeedPhrase(next);
 	}
 

@@ -10,6 +10,7 @@ namespace UnityEngine
 	{
 		public static float frameStep = 1f / 30f;      // game seconds per frame at timeScale 1
 		public static string guiClick;                 // IMGUI button label to press in the next OnGUI pass
+		public static List<string> guiDrawn = new List<string>();  // what the last OnGUI pass drew (GUI stand-in)
 		public static string[] layerNames = DefaultLayers();
 		public static string dataPath = Path.Combine(Path.GetTempPath(), "persistentData");
 		public static float clipLength = 2f;
@@ -170,6 +171,7 @@ namespace UnityEngine
 			RunCoroutines(false);
 			EngineTicks();
 			EachBehaviour(2);
+			guiDrawn.Clear();
 			EachBehaviour(3);
 			RunCoroutines(true);
 			ProcessDestroys();
@@ -612,6 +614,7 @@ namespace UnityEngine
 			s_loads.Clear();
 			s_building = 0;
 			guiClick = null;
+			guiDrawn.Clear();
 			Time.Reset();
 			Input.Reset();
 			Random.seed = 0;
