@@ -20,6 +20,8 @@ public static class Session {
 	static int dotPrints;
 	static string gameState, hudState, camArrived;
 	static int analyticsSeen;
+	// A seed given before the Kitchen starts: given again when GameManager has seeded from the clock.
+	static int? earlySeed;
 
 	static readonly CultureInfo inv = CultureInfo.InvariantCulture;
 	const BindingFlags All = BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Instance | BindingFlags.Static;
@@ -28,7 +30,7 @@ public static class Session {
 	public static void Reset() {
 		watches.Clear(); playing.Clear(); files.Clear();
 		loader = null; loadRequested = loaderStopped = loaderClosed = false;
-		dotPrints = 0; gameState = hudState = camArrived = null; analyticsSeen = 0; errors = 0;
+		dotPrints = 0; gameState = hudState = camArrived = null; analyticsSeen = 0; errors = 0; earlySeed = null;
 		if (Engine.dataPath != null && Directory.Exists(Engine.dataPath))
 			foreach (string f in Directory.GetFiles(Engine.dataPath, "*", SearchOption.AllDirectories))
 				files[f] = File.GetLastWriteTimeUtc(f);
@@ -51,6 +53,7 @@ public static class Session {
 		if (i < 0) return;
 		gameState = line.Substring(i + tag.Length).Trim();
 		Event("game: " + gameState);
+		if (gameState == "EGS_PRE_STARTUP" && earlySeed != null) UnityEngine.Random.seed = earlySeed.Value;
 	}
 
 	// ---- commands ----
@@ -71,7 +74,10 @@ public static class Session {
 			case "gui": Gui(rest); break;
 			case "call": Call(a[1], a.Length > 2 ? line.Substring(line.IndexOf(a[1]) + a[1].Length).Trim() : null); break;
 			case "print": Dump(); break;
-			case "seed": UnityEngine.Random.seed = int.Parse(a[1]); break;
+			case "seed":
+				UnityEngine.Random.seed = int.Parse(a[1]);
+				if (GameManager.sInst == null) earlySeed = UnityEngine.Random.seed;
+				break;
 			case "focus": Engine.SendApplicationFocus(bool.Parse(a[1])); Step(); break;
 			default: Error("unknown command " + a[0]); break;
 			}

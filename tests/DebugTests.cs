@@ -21,7 +21,7 @@ public class DebugTests
 	[Fact]
 	public void APlaySendsItsAnalyticsEvents()
 	{
-		Play run = new Play("wait 5", "seed 1", "tap feature_MainMenuPlay", "wait 25", "call GameManager.ToggleDebugMenu",
+		Play run = new Play("seed 1", "wait 5", "tap feature_MainMenuPlay", "wait 25", "call GameManager.ToggleDebugMenu",
 			"gui OVEN TRIGGER", "call GameManager.ToggleDebugMenu", "wait 60", "tap feature_Presentation", "wait 10",
 			"focus false", "focus true");
 		string[] sent = run.Events("analytics");

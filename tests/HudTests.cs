@@ -2,6 +2,8 @@ using System.Linq;
 using UnityEngine;
 using Xunit;
 
+// In the Engine collection for the one in-process test (FindChild).
+[Collection("Engine")]
 public class HudTests
 {
 	[Fact]
@@ -39,7 +41,7 @@ public class HudTests
 	[Fact]
 	public void ToolButtonsPickTheirTool()
 	{
-		Play run = new Play("wait 5", "seed 2", "tap feature_MainMenuPlay", "wait 22",
+		Play run = new Play("seed 2", "wait 5", "tap feature_MainMenuPlay", "wait 22",
 			"tap feature_BingButton", "wait 2.2", "tap tool_Hands", "wait 2.2",
 			"tap feature_BingButton", "wait 2.2", "tap tool_Cutter", "wait 2.2",
 			"tap feature_BingButton", "wait 2.2", "tap tool_CookieCutter", "wait 2.2", "tap tool_Cutter_Circle", "tap tool_Cutter_Star",
@@ -50,18 +52,15 @@ public class HudTests
 		Assert.Equal(new[] { "EFA_FINGERS 0", "EFA_ROLLING_PIN 0", "EFA_FINGERS 0", "EFA_CUT 0", "EFA_COOKIE_CUTTER 3", "EFA_COOKIE_CUTTER 0",
 			"EFA_COOKIE_CUTTER 2", "EFA_ROLLING_PIN 0" }, run.Events("tool picked").Select(t => t.Replace(" index", "").Split(',')[0]));
 		Assert.All(run.Events("tool picked"), t => Assert.EndsWith("ToolManager " + t.Split(' ')[0], t));
+		// (The first line is from before ToolHUDManager.Reset picks the default cutter.)
 		Assert.Equal(new[] { "tool_Hands tool_Cutter_BunnyFull", "tool_RollingPin tool_Cutter_BunnyFull", "tool_Hands tool_Cutter_BunnyFull",
 			"tool_Cutter tool_Cutter_BunnyFull", "tool_CookieCutter tool_Cutter_BunnyFull", "tool_CookieCutter tool_Cutter_Circle",
 			"tool_CookieCutter tool_Cutter_Star", "tool_RollingPin tool_Cutter_Star" },
-			run.Events("hud picked").Select(p => string.Join(" ", p.Split(' ').Where(b => b.StartsWith("tool_")))));
+			run.Events("hud picked").Skip(1).Select(p => string.Join(" ", p.Split(' ').Where(b => b.StartsWith("tool_")))));
 		Assert.Contains("(Main Camera, hits Table)", run.output);
 		Assert.Contains("view=EVS_TABLE hud=ES_MENU_DOWN", run.Status);
 	}
-}
 
-[Collection("Engine")]
-public class FindChildTests
-{
 	[Fact]
 	public void FindChildFindsInactiveDescendantsAtAnyDepth()
 	{

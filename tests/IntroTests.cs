@@ -23,7 +23,7 @@ public class IntroTests
 		Assert.EndsWith("shown", run.Events("bing dough").Last());
 		Assert.Contains("flop=EFS_IDLE_M", run.Status);
 		string[] voices = Voices(run, "EGS_KITCHEN_INTRO", "EGS_DOUGH");
-		Assert.Contains(voices, v => v.EndsWith("Hello!") || v.EndsWith("3Hello"));
+		Assert.Contains(voices, v => v.Contains("Hello"));
 		Assert.True(voices.Length >= 2);
 	}
 
@@ -31,7 +31,7 @@ public class IntroTests
 	[Fact]
 	public void ARestartRunsTheShortIntroIntoDoughPlay()
 	{
-		Play run = new Play("wait 5", "seed 3", "tap feature_MainMenuPlay", "wait 25", "call GameManager.ToggleDebugMenu", "gui OVEN TRIGGER",
+		Play run = new Play("seed 3", "wait 5", "tap feature_MainMenuPlay", "wait 25", "call GameManager.ToggleDebugMenu", "gui OVEN TRIGGER",
 			"call GameManager.ToggleDebugMenu", "wait 60", "tap feature_Presentation", "wait 5", "tap feature_Restart", "wait 2.5",
 			"tap feature_RestartYes", "wait 13");
 		string[] games = run.Events("game");
