@@ -26,9 +26,10 @@ using UnityEngine;
 //                                 ShakeSprinkles at 4, AddSprinkles at 4.3, DecoSetResponse(1) at 4.5,
 //                                 AddDecorations at 7, DecoSetVoice at 7.1, DecoSetResponse(2) at 7.8
 //   "PhotoPose"       loop        held for the photo
-//   "Eat"             6   once    BingBite(0) at 1, FlopEatReaction(0) at 1.2, BingBite(1) at 2.5,
-//                                 BingYum at 3, BingBite(2) at 4, FlopEatReaction(1) at 4.3,
-//                                 BingFinishedEating at 5.5
+//   "Eat"             2.7 once    BingBite(0) at 0.5, FlopEatReaction(0) at 0.6, BingBite(1) at 1.1,
+//                                 BingYum at 1.4, BingBite(2) at 1.8, FlopEatReaction(1) at 2,
+//                                 BingFinishedEating at 2.5 (within the player's shortest eat, 2.8 s,
+//                                 after which the presentation state puts him back to Idle)
 // Lip-sync (VoiceData) plays "LipSyncEmpty" and "<voice key>-anim_001" (the photo smile
 // "bSmile-anim_001" too); those states belong on a layer of their own (1) so they never cut the
 // body clips.
