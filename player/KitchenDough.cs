@@ -19,12 +19,17 @@ public static partial class Kitchen {
 
 		GameObject fdObj = Obj("FingerDrag");
 		FingerDrag fd = fdObj.AddComponent<FingerDrag>();
+		// A frame's push moves |velocity| of height one cell on (DoughModifierFn), and a finger's
+		// velocity is its travel in cells times the strength times 60 dt: at the code's 0.005 the
+		// dough (~0.07 high) under a finger's centre moved at a seventh of its speed, at 0.02 at four
+		// sevenths. A one-cell cutter wheel cut only where the stroke passed a vertex (its push fades
+		// out a quarter of its radius from the line); two cells cut a groove.
 		fd.fingerSize = 6;
-		fd.cutFingerSize = 1;
+		fd.cutFingerSize = 2;
 		fd.cutFingerStrength = 10;
 		fd.fingerExtendedSize = 5;
 		fd.maxFingersTilExtended = 4;
-		fd.fingerStrength = 0.005f;
+		fd.fingerStrength = 0.02f;
 		fd.emptyFingerScale = 2;
 		fd.maxFingers = 16;
 		// Indexed by eFingerTool; a negative start turns the velocity limit off for that tool.
@@ -145,6 +150,9 @@ public static partial class Kitchen {
 		GameObject shakerObj = Obj("Shaker");
 		Shaker sh = shakerObj.AddComponent<Shaker>();
 		sh.table = table;
+		// Table decorations this near the dough's centre fade when a cookie is set down there
+		// (Shaker.FadeNearbyTableDecorations): the cookie's half-width and a margin.
+		gm.cookieRadius = 0.7f * cookieWidth;
 		sh.shakerPool = Obj("ShakerPool", shakerObj);
 		sh.maxTotalSprinkles = 100;
 		sh.sprinklePoints = new GameObject[] {
@@ -172,7 +180,9 @@ public static partial class Kitchen {
 		sh.cherryPrefabs = new GameObject[] { Piece("Piece_Cherry") };
 
 		Session.Watch("dough", DoughMeasure);
+		Session.Watch("cut cookies", CutCookies);
 		Session.Watch("decorations", DecorationMeasure);
+		Session.Watch("cookies decorated", CookiesDecorated);
 	}
 
 	// The player's dough: summed and peak height of its grid, the cells it covers, the empty cells
@@ -212,20 +222,74 @@ public static partial class Kitchen {
 			+ " rolled " + m.doughRollingAmount.ToString("0.0", inv) + " pushed " + m.doughPushingAmount.ToString("0.0", inv);
 	}
 
-	// The cookie being decorated: its icing (vertices coloured away from white, and the icing's
-	// summed height), what was shaken or placed on it, and what lies on the table.
+	// The player's two cookies: hidden, or shown and on the place it follows, with the dough it holds.
+	static string CutCookies() {
+		string s = "";
+		foreach (GameObject c in gm.playerDough.GetComponent<DoughCutter>().cookies) {
+			if (c == null) return "none";
+			GameObject on = c.GetComponent<ObjectTracker>().trackedObject;
+			DoughModifier m = c.GetComponent<DoughManager>().doughDMod;
+			float total = 0;
+			if (m != null && m.h0 != null)
+				foreach (float h in m.h0) total += h;
+			s += (s.Length > 0 ? ", " : "") + c.name + (!c.activeSelf ? " hidden"
+				: " shown" + (on != null && (c.transform.position - on.transform.position).sqrMagnitude < 1e-6f ? " on " + on.name : " off its place"))
+				+ " dough " + total.ToString("0.00", System.Globalization.CultureInfo.InvariantCulture);
+		}
+		return s;
+	}
+
+	// The cookie being decorated: its icing (vertices coloured away from white, the colour furthest
+	// from white, and the icing's summed height), what was shaken or placed on it, and what lies on
+	// the table (and how much of that lies within cookieRadius of where the cookies are set down).
 	static string DecorationMeasure() {
 		DoughManager d = gm.activeDough;
 		if (d == null || d == gm.playerDough || d.icingDMod == null || d.icingDMod.meshWidthV == 0) return "none";
-		int coloured = 0;
-		foreach (Color32 c in d.icingDMod.cols)
+		int coloured = 0, deepest = 0;
+		Color32 deep = new Color32(255, 255, 255, 255);
+		foreach (Color32 c in d.icingDMod.cols) {
 			if (c.r != 255 || c.g != 255 || c.b != 255) coloured++;
+			if (765 - c.r - c.g - c.b > deepest) {
+				deepest = 765 - c.r - c.g - c.b;
+				deep = c;
+			}
+		}
 		float icing = 0;
 		foreach (Vector3 v in d.icingDMod.verts)
 			if (v.y > 0) icing += v.y;
+		int near = 0;
+		for (PoolObject p = Shaker.sInst.tableChunkPool.poolRoot; p != null; p = p.next)
+			if ((p.transform.position - gm.playerDough.transform.position).sqrMagnitude <= gm.cookieRadius * gm.cookieRadius) near++;
 		System.Globalization.CultureInfo inv = System.Globalization.CultureInfo.InvariantCulture;
-		return d.name + " icing " + coloured + " coloured, height " + icing.ToString("0.000", inv)
-			+ ", decorations " + d.totalNumShook + " (" + d.totalNumSprinklesShook + " shaken), table " + Shaker.sInst.tableChunkPool.__poolCount;
+		return d.name + " icing " + coloured + " coloured (deepest " + deep.r.ToString("x2") + deep.g.ToString("x2") + deep.b.ToString("x2") + "), height " + icing.ToString("0.000", inv)
+			+ ", decorations " + d.totalNumShook + " (" + d.totalNumSprinklesShook + " shaken), table " + Shaker.sInst.tableChunkPool.__poolCount
+			+ " (" + near + " near the cookie's place)";
+	}
+
+	// Each cut cookie: where it is, its coloured icing vertices, the decorations it holds and how
+	// many of them lie on it (within the cookie's half-width of its centre).
+	static string CookiesDecorated() {
+		DoughCutter dc = gm.playerDough.GetComponent<DoughCutter>();
+		System.Globalization.CultureInfo inv = System.Globalization.CultureInfo.InvariantCulture;
+		float half = 0.5f * doughSize * dc.baseCutterScale / doughGrid;
+		string s = "";
+		for (int i = 0; i < dc.playerCookieCount; i++) {
+			DoughManager d = dc.cookies[i].GetComponent<DoughManager>();
+			if (d.icingDMod == null || d.icingDMod.cols == null) continue;
+			int coloured = 0, held = 0, on = 0;
+			foreach (Color32 c in d.icingDMod.cols)
+				if (c.r != 255 || c.g != 255 || c.b != 255) coloured++;
+			Vector3 at = d.transform.position;
+			foreach (PoolManager pool in d.sprinkles)
+				for (PoolObject p = pool.poolRoot; p != null; p = p.next) {
+					held++;
+					Vector3 off = p.transform.position - at;
+					if (off.x * off.x + off.z * off.z <= half * half) on++;
+				}
+			s += (s.Length > 0 ? "; " : "") + d.name + " at (" + at.x.ToString("0.0", inv) + "," + at.z.ToString("0.0", inv) + ") icing " + coloured
+				+ ", " + held + " held, " + on + " on it";
+		}
+		return s.Length > 0 ? s : "none";
 	}
 
 	static FingerDrag.VelLimiter Limiter(float start, float extendLimit, float minLevel) {
