@@ -28,6 +28,8 @@ public static partial class Kitchen {
 		Session.Watch("flop clip", delegate { return CastClipName(FlopAnimationManager.sInst, 0); });
 		Session.Watch("bing clip", delegate { return BingAnimationManager.sInst ? CastClipName(BingAnimationManager.sInst.bing, 0) : "none"; });
 		Session.Watch("oven smoke", OvenSmokeMeasure);
+		Session.Watch("browning", BrowningMeasure);
+		Session.Watch("bing cookie", BingCookieMeasure);
 	}
 
 	// ---- Flop ----
@@ -236,8 +238,10 @@ public static partial class Kitchen {
 			.Event(4, "ShakeSprinkles").Event(4.3f, "AddSprinkles").Event(4.5f, "DecoSetResponse", 1)
 			.Event(7, "AddDecorations").Event(7.1f, "DecoSetVoice").Event(7.8f, "DecoSetResponse", 2);
 		CastClip(c, "PhotoPose", 3, true);
-		CastClip(c, "Eat", 6).Event(1, "BingBite", 0).Event(1.2f, "FlopEatReaction", 0).Event(2.5f, "BingBite", 1)
-			.Event(3, "BingYum").Event(4, "BingBite", 2).Event(4.3f, "FlopEatReaction", 1).Event(5.5f, "BingFinishedEating");
+		// Bing eats beside the player's first bite and the game goes back to the presentation (Idle)
+		// when the player's eat clip ends, 2.8 s in for all but the very first: his clip ends before.
+		CastClip(c, "Eat", 2.7f).Event(0.5f, "BingBite", 0).Event(0.6f, "FlopEatReaction", 0).Event(1.1f, "BingBite", 1)
+			.Event(1.4f, "BingYum").Event(1.8f, "BingBite", 2).Event(2, "FlopEatReaction", 1).Event(2.5f, "BingFinishedEating");
 
 		CastClip(c, "LipSyncEmpty", 1, true, 1);
 		CastClip(c, "bSmile-anim_001", 1.5f, false, 1).Then("LipSyncEmpty");
@@ -383,13 +387,20 @@ public static partial class Kitchen {
 		GameObject photos = Obj("PhotoManager");
 		PhotoManager pm = photos.AddComponent<PhotoManager>();
 		RuntimeAnimatorController frameClips = new RuntimeAnimatorController("PhotoFrame");
-		frameClips.State("PhotoHide", 0.5f);
-		frameClips.State("PhotoShow", 0.5f);
+		CastClip(frameClips, "PhotoHide", 0.5f);
+		CastClip(frameClips, "PhotoShow", 0.5f);
 		pm.photoFrame = Obj("photoFrame", photos, new Vector3(0, 4, 3));
 		Anim(pm.photoFrame, frameClips);
 		pm.photoFrameFrame = Obj("photoFrameFrame", pm.photoFrame);
 		pm.photoFramePicture = CastShown("photoFramePicture", pm.photoFrameFrame, new Vector3(0, 0, -0.01f));
 		pm.photoFrame.SetActive(false);
+
+		// The frame's clip and the picture it shows.
+		Session.Watch("photo frame", delegate {
+			if (!pm.photoFrame.activeInHierarchy) return "hidden";
+			Texture t = pm.photoFramePicture.GetComponent<MeshRenderer>().material.mainTexture;
+			return CastClipName(pm.photoFrame, 0) + (t != null ? ", picture " + t.width + "x" + t.height : "");
+		});
 	}
 
 	// ---- helpers ----
@@ -425,6 +436,45 @@ public static partial class Kitchen {
 
 	static string CastClipName(GameObject who, int layer) {
 		return who ? CastClipName(who.transform, layer) : "none";
+	}
+
+	// The first cookie's and Bing's first part's material: `_SidewaysTexture` offset and `_Bakedness`
+	// (the stand-in's Material keeps them in private tables), to one decimal.
+	static string BrowningMeasure() {
+		if (gm == null || gm.playerDough == null || gm.bingsCookies == null) return "none";
+		GameObject c = gm.playerDough.GetComponent<DoughCutter>().cookies[0];
+		if (c == null || c.GetComponent<DoughManager>().doughDMod == null) return "none";
+		return "cookie " + Bakedness(c.GetComponent<DoughManager>().doughDMod.renderer.material) + ", bing " + Bakedness(gm.bingsCookies[0].GetComponent<MeshRenderer>().material);
+	}
+
+	static string Bakedness(Material m) {
+		const System.Reflection.BindingFlags bf = System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance;
+		Dictionary<string, float> floats = (Dictionary<string, float>)typeof(Material).GetField("floats", bf).GetValue(m);
+		Dictionary<string, Vector2> offsets = (Dictionary<string, Vector2>)typeof(Material).GetField("offsets", bf).GetValue(m);
+		float baked, side = 0;
+		Vector2 o;
+		if (offsets.TryGetValue("_SidewaysTexture", out o)) side = o.x;
+		if (!floats.TryGetValue("_Bakedness", out baked)) return "unset";
+		System.Globalization.CultureInfo inv = System.Globalization.CultureInfo.InvariantCulture;
+		return "offset " + side.ToString("0.0", inv) + " bakedness " + baked.ToString("0.0", inv);
+	}
+
+	// Bing's own cookie: where it sits (or hidden), its layers, the bite parts left; his cookie on the
+	// tray and whether he has cut one.
+	static string BingCookieMeasure() {
+		BingCookieManager bcm = BingCookieManager.sInst;
+		if (gm == null || bcm == null) return "none";
+		GameObject at = bcm.cookie.GetComponent<ObjectTracker>().trackedObject;
+		string s = bcm.cookie.activeSelf ? "at " + (at ? at.name : "-") : "hidden";
+		if (bcm.icing.activeSelf) s += " +icing";
+		if (bcm.sprinkles.activeSelf) s += " +sprinkles";
+		if (bcm.decorations.activeSelf) s += " +decorations";
+		int parts = 0;
+		foreach (GameObject p in gm.bingsCookies) if (p.activeSelf) parts++;
+		s += ", parts " + parts;
+		if (gm.bingsTableTrayCookie.activeInHierarchy) s += ", tray cookie shown";
+		if (gm.bingHasCutCookie) s += ", has cut his own";
+		return s;
 	}
 
 	static string OvenSmokeMeasure() {

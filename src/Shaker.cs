@@ -578,6 +578,8 @@ public class Shaker : MonoBehaviour
 		// Iteration is capped at 1000 as a guard against a cyclic pool list.
 		for (PoolObject temp = tableChunkPool.poolRoot; temp != null && safety < 1000; temp = temp.next, safety++)
 		{
+			if ((temp.transform.position - testPos).sqrMagnitude > radiusSqr)
+				continue;
 			if (temp.GetComponent<ChunkManager>() != null)
 			{
 				temp.GetComponent<ChunkManager>().SetFadeout();
