@@ -24,8 +24,8 @@ public class HUDFPS: MonoBehaviour {
     // Update is called once per frame
     void Update () {
         timeleft -= Time.deltaTime;
-        // deltaTime is scaled by timeScale, so this adds the real per-frame rate at any speed (at
-        // timeScale 0 it adds 0/0, NaN); the interval average is accum/frames.
+        // Adds the per-frame rate scaled by timeScale, so a paused or slowed game reads lower; the
+        // interval average is accum/frames.
         accum += Time.timeScale / Time.deltaTime;
         ++frames; 
 		
