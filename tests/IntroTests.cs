@@ -26,24 +26,4 @@ public class IntroTests
 		Assert.Contains(voices, v => v.Contains("Hello"));
 		Assert.True(voices.Length >= 2);
 	}
-
-	// After a restart from the presentation the game skips the outside view and Flop's pre-roll.
-	[Fact]
-	public void ARestartRunsTheShortIntroIntoDoughPlay()
-	{
-		Play run = new Play("seed 3", "wait 5", "tap feature_MainMenuPlay", "wait 25", "call GameManager.ToggleDebugMenu", "gui OVEN TRIGGER",
-			"call GameManager.ToggleDebugMenu", "wait 60", "tap feature_Presentation", "wait 5", "tap feature_Restart", "wait 2.5",
-			"tap feature_RestartYes", "wait 13");
-		string[] games = run.Events("game");
-		Assert.Equal(new[] { "EGS_STARTUP", "EGS_KITCHEN_INTRO", "EGS_DOUGH" }, games.Skip(games.ToList().IndexOf("EGS_PRESENTATION_RESTART") + 1));
-		string[] marks = run.Events("camera on mark");
-		Assert.Equal(new[] { "ECT_INTRO_HIGH_START", "ECT_FULL", "ECT_TABLE" }, marks.Skip(marks.ToList().LastIndexOf("ECT_INTRO_HIGH_START")));
-		string restart = run.output.Substring(run.output.IndexOf("game: EGS_PRESENTATION_RESTART"));
-		Assert.Contains("BING: New State: EBS_STARTUP_SHORT_M", restart);
-		Assert.DoesNotContain("EFS_INTRO_PRE_ROLL_M", restart);
-		Assert.Contains("Music/BingBakeApp_Music_PresentationTo Home_1", run.Events("sound"));
-		Assert.DoesNotContain("total 0.00", run.Events("dough").Last());
-		Assert.EndsWith("shown", run.Events("bing dough").Last());
-		Assert.Contains("game=EGS_DOUGH", run.Status);
-	}
 }

@@ -71,6 +71,11 @@ public class PresentationTests
 		Assert.Equal(new[] { "EGS_PRESENTATION", "EGS_PRESENTATION_RESTART", "EGS_STARTUP", "EGS_KITCHEN_INTRO", "EGS_DOUGH" },
 			games.Skip(games.ToList().LastIndexOf("EGS_PRESENTATION")));
 		Assert.Contains("  fader: fading", run.output);
+		// The short intro: no outside view and no pre-roll for Flop.
+		string restart = run.output.Substring(run.output.IndexOf("game: EGS_PRESENTATION_RESTART"));
+		Assert.Contains("BING: New State: EBS_STARTUP_SHORT_M", restart);
+		Assert.DoesNotContain("EFS_INTRO_PRE_ROLL_M", restart);
+		Assert.EndsWith("shown", run.Events("bing dough").Last());
 		Assert.Contains("game=EGS_DOUGH", run.Status);
 	}
 }
