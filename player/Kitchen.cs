@@ -82,7 +82,6 @@ public static partial class Kitchen {
 		gm.timeToChangeBingAction = 30;
 		gm.timeToChangeAction = 60;
 		gm.framerateSizeScale = 1;
-		gm.trayTrackDuration = 2;
 
 		GameObject camObj = Obj("Main Camera", null, marks[1, 0]);
 		camObj.tag = "MainCamera";

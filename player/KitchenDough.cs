@@ -45,7 +45,6 @@ public static partial class Kitchen {
 		DoughManager pdm = pd.AddComponent<DoughManager>();
 		pdm.isCookie = false;
 		pdm.createDoughOnStartup = true;
-		pdm.bingDough = false;
 		pdm.fingerDrag = fd;
 		pdm.doughMat = Mat("DoughMat");
 		pdm.icingMat = Mat("IcingMat");
@@ -58,7 +57,6 @@ public static partial class Kitchen {
 		// A cookie is 32 of the dough's 128 cells across (its own grid 31), so the icing brush
 		// (DoughModifier.icingThicknessFrac of the cookie grid) reaches 0.8 cells from the finger.
 		dc.baseCutterScale = 32;
-		dc.cutterScale = 32;
 		dc.cutters = new Texture2D[cutterNames.Length];
 		for (int i = 0; i < cutterNames.Length; i++)
 			dc.cutters[i] = CutterMask("CutterMask_" + cutterNames[i]);
@@ -80,7 +78,6 @@ public static partial class Kitchen {
 		bdm.isCookie = false;
 		bdm.createDoughOnStartup = true;
 		bdm.bingDough = true;
-		bdm.fingerDrag = null;
 		bdm.doughMat = Mat("BingDoughMat");
 		bdm.icingMat = Mat("BingIcingMat");
 		bdm.baseWidth = doughGrid;
@@ -330,7 +327,6 @@ public static partial class Kitchen {
 		go.tag = "CookieCutter";
 		go.AddComponent<BoxCollider>().size = new Vector3(width, width, width);
 		CookieCutter cc = go.AddComponent<CookieCutter>();
-		cc.offset = Vector3.zero;
 		cc.buttonCol = Tool(name + "_Button", go);
 		cc.buttonCol.GetComponent<MeshRenderer>().materials = new Material[] {
 			Mat(name + "_ButtonBase"), Mat(name + "_ButtonBody"), Mat(name + "_ButtonEdge") };

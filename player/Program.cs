@@ -5,7 +5,7 @@ using UnityEngine;
 
 public static class Program {
 	public static int Main(string[] args) {
-		string data = Environment.GetEnvironmentVariable("PLAYER_DATA") ?? "playerdata";
+		string data = "playerdata";
 		string script = "-";
 		for (int i = 0; i < args.Length; i++) {
 			if (args[i] == "--data" && i + 1 < args.Length) data = args[++i];

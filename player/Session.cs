@@ -293,14 +293,7 @@ public static class Session {
 
 	// The analytics stand-in keeps the events it was sent in a public static list.
 	static void PollAnalytics() {
-		IList sent = null;
-		Type t = typeof(UnityEngine.Cloud.Analytics.UnityAnalytics);
-		foreach (FieldInfo f in t.GetFields(BindingFlags.Public | BindingFlags.Static))
-			if (typeof(IList).IsAssignableFrom(f.FieldType)) sent = (IList)f.GetValue(null);
-		foreach (PropertyInfo p in t.GetProperties(BindingFlags.Public | BindingFlags.Static))
-			if (sent == null && typeof(IList).IsAssignableFrom(p.PropertyType)) sent = (IList)p.GetValue(null);
-		if (sent == null) return;
-		if (sent.Count < analyticsSeen) analyticsSeen = 0;
+		List<string> sent = UnityEngine.Cloud.Analytics.UnityAnalytics.sent;
 		for (; analyticsSeen < sent.Count; analyticsSeen++) Event("analytics: " + sent[analyticsSeen]);
 	}
 

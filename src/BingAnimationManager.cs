@@ -257,6 +257,18 @@ public class BingAnimationManager : MonoBehaviour {
 		}
 	}
 
+	// The clip once, then the idle loop.
+	void OnceThenIdle(string clip)
+	{
+		if (stateIndex == 0) {
+			PlayClip(clip);
+			stateIndex++;
+		}
+		else {
+			PlayLoop("Idle");
+		}
+	}
+
 	void NextStep()
 	{
 		switch (state)
@@ -267,13 +279,7 @@ public class BingAnimationManager : MonoBehaviour {
 
 			case eBingState.EBS_STARTUP_M :
 			case eBingState.EBS_STARTUP_SHORT_M :
-				if (stateIndex == 0) {
-					PlayClip("Hello");
-					stateIndex++;
-				}
-				else {
-					PlayLoop("Idle");
-				}
+				OnceThenIdle("Hello");
 				break;
 
 			case eBingState.EBS_OVEN_PREROLL_M :
@@ -285,13 +291,7 @@ public class BingAnimationManager : MonoBehaviour {
 				break;
 
 			case eBingState.EBS_COOKIES_DELIVER_M :
-				if (stateIndex == 0) {
-					PlayClip("Cheer");
-					stateIndex++;
-				}
-				else {
-					PlayLoop("Idle");
-				}
+				OnceThenIdle("Cheer");
 				break;
 
 			case eBingState.EBS_COOKIES_PRESENTATION_M :
@@ -299,13 +299,7 @@ public class BingAnimationManager : MonoBehaviour {
 				if (stateIndex == 0 && GameManager.sInst.eatCookieCount > 0)
 					stateIndex++;
 
-				if (stateIndex == 0) {
-					PlayClip("Cheer");
-					stateIndex++;
-				}
-				else {
-					PlayLoop("Idle");
-				}
+				OnceThenIdle("Cheer");
 				break;
 
 			case eBingState.EBS_COOKIES_PRESENTATION_PHOTO_M :

@@ -39,7 +39,6 @@ namespace com.draritec.lib
 			public string name;
 			public GroupSelfCutMode mode;
 			public List<Sound> members = new List<Sound>();
-			public int lastPick = -1;
 		}
 
 		// One pooled AudioSource and what it plays.
@@ -168,16 +167,7 @@ namespace com.draritec.lib
 				if (count == 0)
 					return;
 
-				// Random, but not the member picked last time.
-				int pick = 0;
-				if (count > 1)
-				{
-					pick = Random.Range(0, count - 1);
-					if (g.lastPick >= 0 && pick >= g.lastPick)
-						pick++;
-				}
-				g.lastPick = pick;
-				PlaySound(g.members[pick], volume);
+				PlaySound(g.members[Random.Range(0, count)], volume);
 			}
 			else
 				Unknown(name);
