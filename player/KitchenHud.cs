@@ -22,7 +22,6 @@ public static partial class Kitchen {
 		Camera cam = hud.AddComponent<Camera>();
 		cam.orthographic = true;
 		cam.orthographicSize = 5f;
-		cam.depth = 1f;
 		cam.cullingMask = LayerMask.GetMask("HUD3D", "LoaderOverlay");
 
 		ToolHUDManager thm = hud.AddComponent<ToolHUDManager>();
@@ -200,7 +199,6 @@ public static partial class Kitchen {
 		GameObject camObj = Obj("PageCamera", null, new Vector3(0f, 0f, -200f));
 		Camera pageCam = camObj.AddComponent<Camera>();
 		pageCam.cullingMask = 1 << LayerMask.NameToLayer("UI");
-		pageCam.depth = 2f;
 
 		GameObject go = Obj("TextPages");
 		go.layer = LayerMask.NameToLayer("UI");

@@ -6,11 +6,10 @@ namespace UnityEngine.Cloud.Analytics
 {
 	public static class UnityAnalytics
 	{
-		public static string appId;
 		// One line an event: "name: key=value, key=value".
 		public static List<string> sent = new List<string>();
 
-		public static void StartSDK(string appId) { UnityAnalytics.appId = appId; }
+		public static void StartSDK(string appId) { }
 
 		public static void CustomEvent(string customEventName, IDictionary<string, object> eventData)
 		{

@@ -8,9 +8,6 @@ namespace UnityEngine
 	{
 		public float time;
 		public string functionName;
-		public int intParameter;
-		public float floatParameter;
-		public string stringParameter;
 		internal object argument;        // what the receiver gets (null: no argument)
 	}
 
@@ -74,8 +71,6 @@ namespace UnityEngine
 			e.time = time;
 			e.functionName = function;
 			e.argument = arg;
-			if (arg is int) e.intParameter = (int)arg;
-			if (arg is string) e.stringParameter = (string)arg;
 			events.Add(e);
 			events.Sort((a, b) => a.time.CompareTo(b.time));
 			return this;
@@ -83,7 +78,6 @@ namespace UnityEngine
 
 		public AnimatorStateData Event(float time, string function) { return Add(time, function, null); }
 		public AnimatorStateData Event(float time, string function, int arg) { return Add(time, function, arg); }
-		public AnimatorStateData Event(float time, string function, string arg) { return Add(time, function, arg); }
 
 		public AnimatorStateData OnTrigger(string trigger, string toState)
 		{
@@ -131,7 +125,6 @@ namespace UnityEngine
 		Layer[] m_layers = new Layer[0];
 		HashSet<string> m_triggers = new HashSet<string>();
 		Dictionary<string, bool> m_bools = new Dictionary<string, bool>();
-		Dictionary<string, float> m_floats = new Dictionary<string, float>();
 		HashSet<string> m_warned = new HashSet<string>();
 		int m_changes;                 // counts state switches, so events stop when a receiver switches
 		public float speed = 1f;
@@ -145,7 +138,6 @@ namespace UnityEngine
 
 		public RuntimeAnimatorController runtimeAnimatorController
 		{
-			get { return m_controller; }
 			set
 			{
 				m_controller = value;
@@ -157,11 +149,7 @@ namespace UnityEngine
 		public static int StringToHash(string name)
 		{
 			uint crc = 0xffffffffu;
-			foreach (char ch in name)
-			{
-				crc ^= (byte)ch;
-				for (int k = 0; k < 8; k++) crc = (crc & 1) != 0 ? 0xedb88320u ^ (crc >> 1) : crc >> 1;
-			}
+			foreach (char ch in name) crc = Crc32.Step(crc, (byte)ch);
 			return (int)(crc ^ 0xffffffffu);
 		}
 
@@ -170,7 +158,6 @@ namespace UnityEngine
 		{
 			m_triggers.Clear();
 			m_bools.Clear();
-			m_floats.Clear();
 			m_changes++;
 			m_layers = new Layer[0];
 			Sync();
@@ -254,15 +241,9 @@ namespace UnityEngine
 
 		// Switches at once (no blending here).
 		public void CrossFade(string stateName, float transitionDuration) { Play(stateName, -1); }
-		public void CrossFade(string stateName, float transitionDuration, int layer) { Play(stateName, layer); }
-		public void CrossFade(string stateName, float transitionDuration, int layer, float normalizedTime)
-		{
-			Play(stateName, layer, normalizedTime);
-		}
 
 		public void SetTrigger(string name) { m_triggers.Add(name); }
 		public void SetBool(string name, bool value) { m_bools[name] = value; }
-		public void SetFloat(string name, float value) { m_floats[name] = value; }
 
 		bool Bool(string name) { bool b; return m_bools.TryGetValue(name, out b) && b; }
 

@@ -62,8 +62,6 @@ namespace UnityEngine
 	{
 		static Dictionary<string, AudioClip> clips = new Dictionary<string, AudioClip>();
 
-		public static Object Load(string path) { return Load(path, typeof(Object)); }
-
 		public static Object Load(string path, Type systemTypeInstance)
 		{
 			if (!systemTypeInstance.IsAssignableFrom(typeof(AudioClip))) return null;

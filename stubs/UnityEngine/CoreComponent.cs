@@ -21,25 +21,10 @@ namespace UnityEngine
 			else base.SetName(value);
 		}
 
-		public string tag
-		{
-			get { return m_gameObject.tag; }
-			set { m_gameObject.tag = value; }
-		}
-
 		public bool CompareTag(string tag) { return m_gameObject.CompareTag(tag); }
 
 		public T GetComponent<T>() { return m_gameObject.GetComponent<T>(); }
-		public Component GetComponent(Type type) { return m_gameObject.GetComponent(type); }
-		public T[] GetComponents<T>() { return m_gameObject.GetComponents<T>(); }
-		public T GetComponentInChildren<T>() { return m_gameObject.GetComponentInChildren<T>(); }
-		public T[] GetComponentsInChildren<T>() { return m_gameObject.GetComponentsInChildren<T>(false); }
-		public T[] GetComponentsInChildren<T>(bool includeInactive) { return m_gameObject.GetComponentsInChildren<T>(includeInactive); }
 		public T GetComponentInParent<T>() { return m_gameObject.GetComponentInParent<T>(); }
-
-		public void SendMessage(string methodName) { m_gameObject.SendMessage(methodName); }
-		public void SendMessage(string methodName, object value) { m_gameObject.SendMessage(methodName, value); }
-		public void SendMessage(string methodName, object value, SendMessageOptions options) { m_gameObject.SendMessage(methodName, value, options); }
 
 		// --- hooks for engine (non-MonoBehaviour) components, see CoreObject.cs ---
 
@@ -84,41 +69,8 @@ namespace UnityEngine
 
 		public Coroutine StartCoroutine(IEnumerator routine)
 		{
-			return Engine.StartCoroutine(this, routine, null);
+			return Engine.StartCoroutine(this, routine);
 		}
-
-		public Coroutine StartCoroutine(string methodName)
-		{
-			MethodInfo m = Lifecycle.FindMessage(GetType(), methodName, null);
-			if (m == null || !typeof(IEnumerator).IsAssignableFrom(m.ReturnType))
-			{
-				Debug.LogError("Coroutine '" + methodName + "' couldn't be started!");
-				return null;
-			}
-			IEnumerator e = (IEnumerator)Lifecycle.Invoke(this, m, m.GetParameters().Length == 1 ? new object[] { null } : null);
-			return Engine.StartCoroutine(this, e, methodName);
-		}
-
-		public void StopCoroutine(IEnumerator routine)
-		{
-			foreach (Coroutine co in Engine.s_coroutines)
-				if (co.m_owner == this && co.m_routine == routine) co.m_done = true;
-		}
-
-		public void StopCoroutine(Coroutine routine)
-		{
-			if (routine != null && routine.m_owner == this) routine.m_done = true;
-		}
-
-		public void StopCoroutine(string methodName)
-		{
-			foreach (Coroutine co in Engine.s_coroutines)
-				if (co.m_owner == this && co.m_method == methodName) co.m_done = true;
-		}
-
-		public void StopAllCoroutines() { Engine.StopCoroutines(this); }
-
-		public static void print(object message) { Debug.Log(message); }
 	}
 
 	public class YieldInstruction { }
@@ -135,8 +87,6 @@ namespace UnityEngine
 	public sealed class Coroutine : YieldInstruction
 	{
 		internal MonoBehaviour m_owner;
-		internal IEnumerator m_routine;
-		internal string m_method;
 		internal Stack<IEnumerator> m_stack = new Stack<IEnumerator>();
 		internal object m_wait;          // what it yielded last
 		internal int m_frame;            // Time.frameCount when it last ran
@@ -153,6 +103,5 @@ namespace UnityEngine
 		internal string m_scene;
 
 		public bool isDone { get { return m_done; } }
-		public float progress { get { return m_done ? 1f : 0f; } }
 	}
 }

@@ -40,29 +40,27 @@ namespace UnityEngine
 		// each component's OnEnable right after its Awake) only when the build returns.
 		public static void LoadScene(string name)
 		{
-			Action build;
-			if (!s_scenes.TryGetValue(name, out build))
-			{
-				Debug.LogError("Scene '" + name + "' couldn't be loaded because it has not been added to the build settings.");
-				return;
-			}
+			if (!Known(name)) return;
 			s_building++;
-			try { build(); }
+			try { s_scenes[name](); }
 			finally { s_building--; }
 			if (s_building == 0) FinishBuild();
 		}
 
 		internal static AsyncOperation QueueLoad(string name)
 		{
-			if (!s_scenes.ContainsKey(name))
-			{
-				Debug.LogError("Scene '" + name + "' couldn't be loaded because it has not been added to the build settings.");
-				return null;
-			}
+			if (!Known(name)) return null;
 			AsyncOperation op = new AsyncOperation();
 			op.m_scene = name;
 			s_loads.Add(op);
 			return op;
+		}
+
+		static bool Known(string name)
+		{
+			if (s_scenes.ContainsKey(name)) return true;
+			Debug.LogError("Scene '" + name + "' couldn't be loaded because it has not been added to the build settings.");
+			return false;
 		}
 
 		static void FinishBuild()
@@ -89,11 +87,7 @@ namespace UnityEngine
 				go.m_deferred = false;
 				s_objects.Remove(go);
 			}
-			else if (!s_objects.Contains(go))
-			{
-				s_objects.Add(go);
-				go.m_deferred = s_building > 0;
-			}
+			else if (!s_objects.Contains(go)) Register(go);
 			foreach (Transform c in go.m_transform.m_children) SetPrefab(c.m_gameObject, prefab);
 		}
 
@@ -121,10 +115,7 @@ namespace UnityEngine
 
 		public static void SetMouse(Vector2 screenPos, bool down) { Input.Set(screenPos, down); }
 
-		public static void SendApplicationPause(bool paused) { SendToAll(true, paused); }
-		public static void SendApplicationFocus(bool focus) { SendToAll(false, focus); }
-
-		static void SendToAll(bool pause, bool value)
+		public static void SendApplicationFocus(bool focus)
 		{
 			foreach (GameObject go in s_objects.ToArray())
 			{
@@ -134,8 +125,7 @@ namespace UnityEngine
 					MonoBehaviour mb = c as MonoBehaviour;
 					if (mb == null || mb.m_destroyed || !mb.m_awoken) continue;
 					Lifecycle l = Lifecycle.Of(mb.GetType());
-					System.Reflection.MethodInfo m = pause ? l.onPause : l.onFocus;
-					if (m != null) Lifecycle.Invoke(mb, m, new object[] { value });
+					if (l.onFocus != null) Lifecycle.Invoke(mb, l.onFocus, new object[] { focus });
 				}
 			}
 		}
@@ -222,7 +212,7 @@ namespace UnityEngine
 				Lifecycle l = Lifecycle.Of(mb.GetType());
 				if (l.start == null) continue;
 				IEnumerator r = Lifecycle.Invoke(mb, l.start, null) as IEnumerator;
-				if (r != null) StartCoroutine(mb, r, "Start");
+				if (r != null) StartCoroutine(mb, r);
 			}
 		}
 
@@ -273,11 +263,22 @@ namespace UnityEngine
 				s_pendingStart.Add(mb);
 				if (l.awake != null) Lifecycle.Invoke(mb, l.awake, null);
 			}
-			if (mb.m_enabled && !mb.m_onEnabled && !mb.m_destroyed && mb.m_gameObject.activeInHierarchy)
-			{
-				mb.m_onEnabled = true;
-				if (l.onEnable != null) Lifecycle.Invoke(mb, l.onEnable, null);
-			}
+			if (mb.m_enabled && !mb.m_onEnabled && !mb.m_destroyed && mb.m_gameObject.activeInHierarchy) CallOnEnable(mb);
+		}
+
+		static void CallOnEnable(MonoBehaviour mb)
+		{
+			mb.m_onEnabled = true;
+			Lifecycle l = Lifecycle.Of(mb.GetType());
+			if (l.onEnable != null) Lifecycle.Invoke(mb, l.onEnable, null);
+		}
+
+		static void CallOnDisable(MonoBehaviour mb)
+		{
+			if (!mb.m_onEnabled) return;
+			mb.m_onEnabled = false;
+			Lifecycle l = Lifecycle.Of(mb.GetType());
+			if (l.onDisable != null) Lifecycle.Invoke(mb, l.onDisable, null);
 		}
 
 		static void DeactivateTree(GameObject go)
@@ -300,30 +301,15 @@ namespace UnityEngine
 				return;
 			}
 			StopCoroutines(mb);
-			if (mb.m_onEnabled)
-			{
-				mb.m_onEnabled = false;
-				Lifecycle l = Lifecycle.Of(mb.GetType());
-				if (l.onDisable != null) Lifecycle.Invoke(mb, l.onDisable, null);
-			}
+			CallOnDisable(mb);
 		}
 
 		internal static void EnabledChanged(Behaviour b)
 		{
 			MonoBehaviour mb = b as MonoBehaviour;
 			if (mb == null || !mb.m_awoken || mb.m_destroyed || !mb.m_gameObject.IsLive) return;
-			Lifecycle l = Lifecycle.Of(mb.GetType());
-			if (mb.m_enabled)
-			{
-				if (mb.m_onEnabled || !mb.m_gameObject.activeInHierarchy) return;
-				mb.m_onEnabled = true;
-				if (l.onEnable != null) Lifecycle.Invoke(mb, l.onEnable, null);
-			}
-			else if (mb.m_onEnabled)
-			{
-				mb.m_onEnabled = false;
-				if (l.onDisable != null) Lifecycle.Invoke(mb, l.onDisable, null);
-			}
+			if (!mb.m_enabled) CallOnDisable(mb);
+			else if (!mb.m_onEnabled && mb.m_gameObject.activeInHierarchy) CallOnEnable(mb);
 		}
 
 		// AddComponent of a Transform kind (RectTransform): it takes the old transform's place.
@@ -350,7 +336,7 @@ namespace UnityEngine
 
 		// --- coroutines ---
 
-		internal static Coroutine StartCoroutine(MonoBehaviour mb, IEnumerator routine, string method)
+		internal static Coroutine StartCoroutine(MonoBehaviour mb, IEnumerator routine)
 		{
 			if (routine == null || mb.m_destroyed) return null;
 			if (!mb.m_gameObject.activeInHierarchy)
@@ -360,8 +346,6 @@ namespace UnityEngine
 			}
 			Coroutine co = new Coroutine();
 			co.m_owner = mb;
-			co.m_routine = routine;
-			co.m_method = method;
 			co.m_stack.Push(routine);
 			s_coroutines.Add(co);
 			Step(co);
@@ -511,14 +495,7 @@ namespace UnityEngine
 			if (original == null) throw new ArgumentException("The Object you want to instantiate is null.");
 			GameObject src = original as GameObject;
 			if (src == null && original is Component) src = ((Component)original).m_gameObject;
-			if (src == null)
-			{
-				Object o = original.CloneObject();
-				o.m_id = Object.NextId();
-				o.m_destroyed = false;
-				o.name = original.name + "(Clone)";
-				return o;
-			}
+			if (src == null) return original.Copy(original.name + "(Clone)");
 
 			Dictionary<Object, Object> map = new Dictionary<Object, Object>(ReferenceEqualityComparer.Instance);
 			List<Component> pairs = new List<Component>();
@@ -529,7 +506,6 @@ namespace UnityEngine
 			Transform rt = root.m_transform, st = src.m_transform;
 			rt.m_localPosition = st.position;
 			rt.m_localRotation = st.rotation;
-			rt.m_localScale = st.m_localScale;
 
 			if (root.IsLive && root.activeInHierarchy) ActivateTree(root);
 			return original is GameObject ? root : map[original];
@@ -582,7 +558,6 @@ namespace UnityEngine
 				return;
 			}
 			dst.CopyFrom(src);
-			Serialization.RemapFields(dst, map);
 		}
 
 		// --- logging ---
@@ -591,7 +566,7 @@ namespace UnityEngine
 		{
 			string s = message == null ? "Null" : message.ToString();
 			if (type == LogType.Warning) s = "WARNING: " + s;
-			else if (type == LogType.Error || type == LogType.Exception || type == LogType.Assert) s = "ERROR: " + s;
+			else if (type == LogType.Error || type == LogType.Exception) s = "ERROR: " + s;
 			Console.Out.WriteLine(s);
 			Action<string> l = log;
 			if (l != null) l(s);

@@ -19,11 +19,6 @@ namespace UnityEngine
 
 		public GameObject(string name) : this(name, typeof(Transform)) { }
 
-		public GameObject(string name, params Type[] components) : this(name, typeof(Transform))
-		{
-			foreach (Type t in components) AddComponent(t);
-		}
-
 		internal GameObject(string name, Type transformType)
 		{
 			this.name = name;
@@ -94,10 +89,7 @@ namespace UnityEngine
 				return null;
 			}
 			foreach (RequireComponent rc in componentType.GetCustomAttributes(typeof(RequireComponent), true))
-			{
-				foreach (Type req in new Type[] { rc.m_Type0, rc.m_Type1, rc.m_Type2 })
-					if (req != null && GetComponent(req) == null) AddComponent(req);
-			}
+				if (GetComponent(rc.m_Type0) == null) AddComponent(rc.m_Type0);
 			Component c = (Component)Activator.CreateInstance(componentType, true);
 			c.m_gameObject = this;
 			if (c is MonoBehaviour) Serialization.ApplyDefaults(c, c.GetType(), 0);
@@ -142,8 +134,6 @@ namespace UnityEngine
 			return default(T);
 		}
 
-		public T[] GetComponentsInChildren<T>() { return GetComponentsInChildren<T>(false); }
-
 		public T[] GetComponentsInChildren<T>(bool includeInactive)
 		{
 			List<T> res = new List<T>();
@@ -171,15 +161,6 @@ namespace UnityEngine
 		}
 
 		// --- messages ---
-
-		public void SendMessage(string methodName) { SendMessage(methodName, null, SendMessageOptions.RequireReceiver); }
-		public void SendMessage(string methodName, object value) { SendMessage(methodName, value, SendMessageOptions.RequireReceiver); }
-
-		public void SendMessage(string methodName, object value, SendMessageOptions options)
-		{
-			if (!Dispatch(methodName, value) && options == SendMessageOptions.RequireReceiver)
-				Debug.LogError("SendMessage " + methodName + " has no receiver!");
-		}
 
 		// Calls methodName (any visibility, most derived first) on every MonoBehaviour here, with
 		// value when it takes one parameter. Exceptions are logged, as Unity does.

@@ -11,8 +11,8 @@
 //                                       LateUpdate (check your own `enabled`)
 //   Component.CopyFrom(Component src)   Instantiate: copy state from the original. The default copies
 //                                       every instance field declared below Component/Behaviour/Transform
-//                                       shallowly; then references into the cloned hierarchy (also inside
-//                                       Object arrays/lists) are remapped to the clones. Behaviour.enabled
+//                                       shallowly (nothing is remapped into the cloned hierarchy: no engine
+//                                       component refers to a GameObject or Component). Behaviour.enabled
 //                                       is copied by the core.
 //   Object.CloneObject()                Instantiate of a plain Object (Material, Mesh...): MemberwiseClone
 //                                       by default; the core then gives it a new id and name + "(Clone)".
@@ -56,6 +56,16 @@ namespace UnityEngine
 		// Instantiate of something that is neither a GameObject nor a Component.
 		internal virtual Object CloneObject() { return (Object)MemberwiseClone(); }
 
+		// A live clone (CloneObject) with a new id and the given name.
+		internal Object Copy(string name)
+		{
+			Object o = CloneObject();
+			o.m_id = NextId();
+			o.m_destroyed = false;
+			o.name = name;
+			return o;
+		}
+
 		public override string ToString()
 		{
 			if (m_destroyed) return "null";
@@ -91,19 +101,8 @@ namespace UnityEngine
 			Engine.QueueDestroy(obj, t);
 		}
 
-		public static void DestroyImmediate(Object obj)
-		{
-			if ((object)obj == null) return;
-			Engine.DestroyNow(obj);
-		}
-
 		// Scenes are only ever loaded additively here, so nothing is unloaded.
 		public static void DontDestroyOnLoad(Object target) { }
-
-		public static Object Instantiate(Object original)
-		{
-			return Engine.Instantiate(original);
-		}
 
 		public static T Instantiate<T>(T original) where T : Object
 		{
@@ -134,23 +133,17 @@ namespace UnityEngine
 
 	}
 
-	public enum SendMessageOptions { RequireReceiver = 0, DontRequireReceiver = 1 }
-
 	public enum RuntimePlatform
 	{
-		OSXPlayer = 1, WindowsPlayer = 2, IPhonePlayer = 8, Android = 11, LinuxPlayer = 13
+		Android = 11, LinuxPlayer = 13
 	}
 
-	public enum LogType { Error = 0, Assert = 1, Warning = 2, Log = 3, Exception = 4 }
+	public enum LogType { Error = 0, Warning = 2, Log = 3, Exception = 4 }
 
 	public sealed class SleepTimeout
 	{
 		public const int NeverSleep = -1;
-		public const int SystemSetting = -2;
 	}
-
-	[AttributeUsage(AttributeTargets.Field)]
-	public sealed class SerializeField : Attribute { }
 
 	[AttributeUsage(AttributeTargets.Field)]
 	public sealed class HideInInspector : Attribute { }
@@ -158,13 +151,8 @@ namespace UnityEngine
 	[AttributeUsage(AttributeTargets.Class, AllowMultiple = true)]
 	public sealed class RequireComponent : Attribute
 	{
-		public Type m_Type0, m_Type1, m_Type2;
+		public Type m_Type0;
 		public RequireComponent(Type requiredComponent) { m_Type0 = requiredComponent; }
-		public RequireComponent(Type requiredComponent, Type requiredComponent2) { m_Type0 = requiredComponent; m_Type1 = requiredComponent2; }
-		public RequireComponent(Type requiredComponent, Type requiredComponent2, Type requiredComponent3)
-		{
-			m_Type0 = requiredComponent; m_Type1 = requiredComponent2; m_Type2 = requiredComponent3;
-		}
 	}
 
 	[AttributeUsage(AttributeTargets.Class)]

@@ -12,7 +12,7 @@ namespace UnityEngine
 	{
 		const BindingFlags Declared = BindingFlags.DeclaredOnly | BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic;
 
-		internal MethodInfo awake, start, update, fixedUpdate, lateUpdate, onGUI, onEnable, onDisable, onDestroy, onPause, onFocus;
+		internal MethodInfo awake, start, update, fixedUpdate, lateUpdate, onGUI, onEnable, onDisable, onDestroy, onFocus;
 
 		static Dictionary<Type, Lifecycle> s_types = new Dictionary<Type, Lifecycle>();
 		static Dictionary<string, MethodInfo> s_messages = new Dictionary<string, MethodInfo>();
@@ -31,7 +31,6 @@ namespace UnityEngine
 			l.onEnable = Find(t, "OnEnable", Type.EmptyTypes);
 			l.onDisable = Find(t, "OnDisable", Type.EmptyTypes);
 			l.onDestroy = Find(t, "OnDestroy", Type.EmptyTypes);
-			l.onPause = Find(t, "OnApplicationPause", new Type[] { typeof(bool) });
 			l.onFocus = Find(t, "OnApplicationFocus", new Type[] { typeof(bool) });
 			s_types[t] = l;
 			return l;
@@ -131,7 +130,7 @@ namespace UnityEngine
 			return t.IsClass && t != typeof(string) && !typeof(Object).IsAssignableFrom(t) && IsElementType(t);
 		}
 
-		// Public or [SerializeField], not [NonSerialized], not readonly/const, of a serialisable type.
+		// Public, not [NonSerialized], not readonly/const, of a serialisable type.
 		internal static FieldInfo[] SerializedFields(Type type)
 		{
 			FieldInfo[] res;
@@ -141,7 +140,7 @@ namespace UnityEngine
 				foreach (FieldInfo f in t.GetFields(Declared))
 				{
 					if (f.IsInitOnly || f.IsLiteral || f.IsDefined(typeof(NonSerializedAttribute), false)) continue;
-					if (!f.IsPublic && !f.IsDefined(typeof(SerializeField), false)) continue;
+					if (!f.IsPublic) continue;
 					if (IsSerializedType(f.FieldType)) list.Add(f);
 				}
 			res = list.ToArray();
@@ -247,47 +246,6 @@ namespace UnityEngine
 				return r;
 			}
 			return v;
-		}
-
-		// After CopyFrom of an engine component: references into the clone (also in Object arrays
-		// and lists) point at the clones.
-		internal static void RemapFields(Component dst, Dictionary<Object, Object> map)
-		{
-			for (Type t = dst.GetType(); t != null && !IsCoreType(t); t = t.BaseType)
-				foreach (FieldInfo f in t.GetFields(Declared))
-				{
-					if (f.IsInitOnly || f.IsLiteral) continue;
-					object v = f.GetValue(dst);
-					object r = Remap(v, map);
-					if (!ReferenceEquals(r, v)) f.SetValue(dst, r);
-				}
-		}
-
-		static object Remap(object v, Dictionary<Object, Object> map)
-		{
-			if (v == null) return null;
-			if (v is Object)
-			{
-				Object m;
-				return map.TryGetValue((Object)v, out m) ? m : v;
-			}
-			Type t = v.GetType();
-			bool arr = t.IsArray && t.GetArrayRank() == 1 && typeof(Object).IsAssignableFrom(t.GetElementType());
-			bool list = IsList(t) && typeof(Object).IsAssignableFrom(t.GetGenericArguments()[0]);
-			if (!arr && !list) return v;
-			IList items = (IList)v;
-			bool any = false;
-			foreach (object x in items)
-				if (x != null && map.ContainsKey((Object)x)) { any = true; break; }
-			if (!any) return v;
-			IList r = arr ? (IList)Array.CreateInstance(t.GetElementType(), items.Count) : (IList)Activator.CreateInstance(t);
-			for (int i = 0; i < items.Count; i++)
-			{
-				object x = items[i] == null ? null : Remap(items[i], map);
-				if (arr) r[i] = x;
-				else r.Add(x);
-			}
-			return r;
 		}
 	}
 }

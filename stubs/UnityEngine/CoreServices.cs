@@ -14,7 +14,7 @@ namespace UnityEngine
 		public static float unscaledTime { get { return s_unscaledTime; } }
 		public static float unscaledDeltaTime { get { return s_unscaledDeltaTime; } }
 		// The game time of one FixedUpdate: one per frame, as long as the frame's deltaTime.
-		public static float fixedDeltaTime { get { return s_fixedDeltaTime; } set { s_fixedDeltaTime = value; } }
+		public static float fixedDeltaTime { get { return s_fixedDeltaTime; } }
 		public static float timeScale { get { return s_timeScale; } set { s_timeScale = Mathf.Max(0f, value); } }
 		public static int frameCount { get { return s_frameCount; } }
 
@@ -106,7 +106,7 @@ namespace UnityEngine
 	{
 		public static int width { get { return 1024; } }
 		public static int height { get { return 768; } }
-		public static int sleepTimeout { get; set; }
+		public static int sleepTimeout { set { } }
 	}
 
 	// Every line goes to Console.Out and to Engine.log (warnings and errors prefixed).

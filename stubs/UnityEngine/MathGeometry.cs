@@ -13,20 +13,14 @@ namespace UnityEngine
 		public float y { get { return m_y; } set { m_y = value; } }
 		public float width { get { return m_w; } set { m_w = value; } }
 		public float height { get { return m_h; } set { m_h = value; } }
-		public Vector2 size { get { return new Vector2(m_w, m_h); } set { m_w = value.x; m_h = value.y; } }
-		public Vector2 center
-		{
-			get { return new Vector2(m_x + m_w / 2f, m_y + m_h / 2f); }
-			set { m_x = value.x - m_w / 2f; m_y = value.y - m_h / 2f; }
-		}
-		public float xMin { get { return Mathf.Min(m_x, m_x + m_w); } set { float xm = xMax; m_x = value; m_w = xm - m_x; } }
-		public float yMin { get { return Mathf.Min(m_y, m_y + m_h); } set { float ym = yMax; m_y = value; m_h = ym - m_y; } }
-		public float xMax { get { return Mathf.Max(m_x, m_x + m_w); } set { m_w = value - m_x; } }
-		public float yMax { get { return Mathf.Max(m_y, m_y + m_h); } set { m_h = value - m_y; } }
+		public float yMin { get { return Mathf.Min(m_y, m_y + m_h); } }
 
-		public static bool operator ==(Rect a, Rect b) { return a.m_x == b.m_x && a.m_y == b.m_y && a.m_w == b.m_w && a.m_h == b.m_h; }
-		public static bool operator !=(Rect a, Rect b) { return !(a == b); }
-		public override bool Equals(object o) { return o is Rect && this == (Rect)o; }
+		public override bool Equals(object o)
+		{
+			if (!(o is Rect)) return false;
+			Rect b = (Rect)o;
+			return m_x == b.m_x && m_y == b.m_y && m_w == b.m_w && m_h == b.m_h;
+		}
 		public override int GetHashCode() { return m_x.GetHashCode() ^ (m_w.GetHashCode() << 2) ^ (m_y.GetHashCode() >> 2) ^ (m_h.GetHashCode() >> 1); }
 		public override string ToString() { return string.Format("(x:{0:F2}, y:{1:F2}, width:{2:F2}, height:{3:F2})", m_x, m_y, m_w, m_h); }
 	}
@@ -37,11 +31,10 @@ namespace UnityEngine
 
 		public Bounds(Vector3 center, Vector3 size) { m_center = center; m_extents = size * 0.5f; }
 
-		public Vector3 center { get { return m_center; } set { m_center = value; } }
-		public Vector3 size { get { return m_extents * 2f; } set { m_extents = value * 0.5f; } }
-		public Vector3 extents { get { return m_extents; } set { m_extents = value; } }
-		public Vector3 min { get { return m_center - m_extents; } set { SetMinMax(value, max); } }
-		public Vector3 max { get { return m_center + m_extents; } set { SetMinMax(min, value); } }
+		public Vector3 center { get { return m_center; } }
+		public Vector3 size { get { return m_extents * 2f; } }
+		public Vector3 min { get { return m_center - m_extents; } }
+		public Vector3 max { get { return m_center + m_extents; } }
 
 		public void SetMinMax(Vector3 mn, Vector3 mx)
 		{
@@ -51,36 +44,50 @@ namespace UnityEngine
 
 		public void Expand(float amount) { m_extents += new Vector3(amount, amount, amount) * 0.5f; }
 
-		// Slab test; distance along the ray to the entry point (0 when the origin is inside).
-		public bool IntersectRay(Ray ray) { float d; return IntersectRay(ray, out d); }
+		// Distance along the ray to the entry point (0 when the origin is inside).
 		public bool IntersectRay(Ray ray, out float distance)
 		{
-			Vector3 o = ray.origin, dir = ray.direction, a = min, b = max;
-			float tmin = float.NegativeInfinity, tmax = float.PositiveInfinity;
+			float tmin, tmax, sign;
+			int axis;
 			distance = 0f;
-			for (int i = 0; i < 3; i++)
-			{
-				if (Mathf.Abs(dir[i]) < 1e-12f)
-				{
-					if (o[i] < a[i] || o[i] > b[i]) return false;
-					continue;
-				}
-				float t1 = (a[i] - o[i]) / dir[i], t2 = (b[i] - o[i]) / dir[i];
-				if (t1 > t2) { float t = t1; t1 = t2; t2 = t; }
-				if (t1 > tmin) tmin = t1;
-				if (t2 < tmax) tmax = t2;
-				if (tmin > tmax) return false;
-			}
-			if (tmax < 0f) return false;
+			if (!Slab(ray.origin, ray.direction, min, max, out tmin, out tmax, out axis, out sign) || tmax < 0f) return false;
 			distance = tmin > 0f ? tmin : 0f;
 			return true;
 		}
 
-		public static bool operator ==(Bounds a, Bounds b) { return a.m_center == b.m_center && a.m_extents == b.m_extents; }
-		public static bool operator !=(Bounds a, Bounds b) { return !(a == b); }
-		public override bool Equals(object o) { return o is Bounds && this == (Bounds)o; }
-		public override int GetHashCode() { return m_center.GetHashCode() ^ (m_extents.GetHashCode() << 2); }
-		public override string ToString() { return "Center: " + m_center + ", Extents: " + m_extents; }
+		// Slab test of the line o + t d against the box [mn, mx]: the entry and exit t, the axis
+		// entered through (-1: none) and the sign of that face's normal; false when it misses.
+		internal static bool Slab(Vector3 o, Vector3 d, Vector3 mn, Vector3 mx, out float tmin, out float tmax, out int axis, out float sign)
+		{
+			tmin = float.NegativeInfinity;
+			tmax = float.PositiveInfinity;
+			axis = -1;
+			sign = 0f;
+			for (int i = 0; i < 3; i++)
+			{
+				if (Mathf.Abs(d[i]) < 1e-12f)
+				{
+					if (o[i] < mn[i] || o[i] > mx[i]) return false;
+					continue;
+				}
+				float t1 = (mn[i] - o[i]) / d[i], t2 = (mx[i] - o[i]) / d[i];
+				float s = -1f;
+				if (t1 > t2)
+				{
+					float t = t1; t1 = t2; t2 = t;
+					s = 1f;
+				}
+				if (t1 > tmin)
+				{
+					tmin = t1;
+					axis = i;
+					sign = s;
+				}
+				if (t2 < tmax) tmax = t2;
+				if (tmin > tmax) return false;
+			}
+			return true;
+		}
 	}
 
 	public struct Ray
@@ -89,8 +96,8 @@ namespace UnityEngine
 
 		public Ray(Vector3 origin, Vector3 direction) { m_origin = origin; m_direction = direction.normalized; }
 
-		public Vector3 origin { get { return m_origin; } set { m_origin = value; } }
-		public Vector3 direction { get { return m_direction; } set { m_direction = value.normalized; } }
+		public Vector3 origin { get { return m_origin; } }
+		public Vector3 direction { get { return m_direction; } }
 		public Vector3 GetPoint(float distance) { return m_origin + m_direction * distance; }
 		public override string ToString() { return "Origin: " + m_origin + ", Dir: " + m_direction; }
 	}
@@ -121,26 +128,13 @@ namespace UnityEngine
 		}
 	}
 
-	public struct LayerMask
+	public static class LayerMask
 	{
-		int m_Mask;
-
-		public int value { get { return m_Mask; } set { m_Mask = value; } }
-
-		public static implicit operator int(LayerMask m) { return m.m_Mask; }
-		public static implicit operator LayerMask(int v) { LayerMask m = new LayerMask(); m.m_Mask = v; return m; }
-
 		public static int NameToLayer(string name)
 		{
 			for (int i = 0; i < Engine.layerNames.Length; i++)
 				if (Engine.layerNames[i] == name && !string.IsNullOrEmpty(name)) return i;
 			return -1;
-		}
-
-		public static string LayerToName(int layer)
-		{
-			if (layer < 0 || layer >= Engine.layerNames.Length) return "";
-			return Engine.layerNames[layer] ?? "";
 		}
 
 		public static int GetMask(params string[] names)

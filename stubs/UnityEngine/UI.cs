@@ -28,10 +28,8 @@ namespace UnityEngine.UI
 		public Color color = Color.white;
 	}
 
-	public class MaskableGraphic : Graphic { }
-
 	[RequireComponent(typeof(CanvasRenderer))]
-	public class Image : MaskableGraphic { }
+	public class Image : Graphic { }
 
 	public class ScrollRect : MonoBehaviour
 	{

@@ -88,7 +88,7 @@ namespace UnityEngine
 
 	public enum TextureFormat
 	{
-		RGB24 = 3, RGBA32 = 4, ARGB32 = 5,
+		RGB24 = 3, RGBA32 = 4,
 	}
 
 	// Pixels kept in memory, rows bottom to top (index y * width + x), like Unity.
@@ -179,18 +179,22 @@ namespace UnityEngine
 			for (int i = 0; i < 4; i++) head[4 + i] = (byte)type[i];
 			s.Write(head, 0, 8);
 			s.Write(data, 0, data.Length);
-			uint crc = Crc(0xffffffffu, head, 4, 4);
-			crc = Crc(crc, data, 0, data.Length) ^ 0xffffffffu;
+			uint crc = Crc32.Update(0xffffffffu, head, 4, 4);
+			crc = Crc32.Update(crc, data, 0, data.Length) ^ 0xffffffffu;
 			byte[] tail = new byte[4];
 			PutInt(tail, 0, (int)crc);
 			s.Write(tail, 0, 4);
 		}
+	}
 
-		static uint[] crcTable;
+	// CRC-32 (reflected, polynomial 0xedb88320) without the initial and final inversion: PNG chunks, Animator hashes.
+	internal static class Crc32
+	{
+		static uint[] table;
 
-		static uint Crc(uint crc, byte[] b, int start, int count)
+		internal static uint Step(uint crc, byte b)
 		{
-			if (crcTable == null)
+			if (table == null)
 			{
 				uint[] t = new uint[256];
 				for (uint n = 0; n < 256; n++)
@@ -199,9 +203,14 @@ namespace UnityEngine
 					for (int k = 0; k < 8; k++) c = (c & 1) != 0 ? 0xedb88320u ^ (c >> 1) : c >> 1;
 					t[n] = c;
 				}
-				crcTable = t;
+				table = t;
 			}
-			for (int i = start; i < start + count; i++) crc = crcTable[(crc ^ b[i]) & 0xff] ^ (crc >> 8);
+			return table[(crc ^ b) & 0xff] ^ (crc >> 8);
+		}
+
+		internal static uint Update(uint crc, byte[] b, int start, int count)
+		{
+			for (int i = start; i < start + count; i++) crc = Step(crc, b[i]);
 			return crc;
 		}
 	}
@@ -209,7 +218,6 @@ namespace UnityEngine
 	public class Mesh : Object
 	{
 		Vector3[] m_vertices = new Vector3[0];
-		Vector3[] m_normals = new Vector3[0];
 		Vector2[] m_uv = new Vector2[0];
 		Color32[] m_colors = new Color32[0];
 		int[] m_triangles = new int[0];
@@ -217,16 +225,13 @@ namespace UnityEngine
 
 		public Mesh() { name = ""; }
 
-		// The arrays are never changed in place, so a copy may share them.
-		internal override Object CloneObject() { return (Object)MemberwiseClone(); }
-
+		// The arrays are never changed in place, so a clone (Object.CloneObject) may share them.
 		// The arrays are copied in and out, as in Unity.
 		public Vector3[] vertices
 		{
 			get { return (Vector3[])m_vertices.Clone(); }
 			set { m_vertices = (Vector3[])value.Clone(); }
 		}
-		public Vector3[] normals { get { return (Vector3[])m_normals.Clone(); } }
 		public Vector2[] uv
 		{
 			get { return (Vector2[])m_uv.Clone(); }
@@ -239,7 +244,6 @@ namespace UnityEngine
 		}
 		public int[] triangles
 		{
-			get { return (int[])m_triangles.Clone(); }
 			set { m_triangles = (int[])value.Clone(); RecalculateBounds(); }
 		}
 		public int vertexCount { get { return m_vertices.Length; } }
@@ -251,38 +255,24 @@ namespace UnityEngine
 
 		public void MarkDynamic() { }
 
-		public void RecalculateBounds()
+		public void RecalculateBounds() { m_bounds = BoundsOf(m_vertices); }
+
+		// The box around the points (all zero when there are none).
+		internal static Bounds BoundsOf(Vector3[] points)
 		{
-			if (m_vertices.Length == 0)
-			{
-				m_bounds = new Bounds(Vector3.zero, Vector3.zero);
-				return;
-			}
-			Vector3 mn = m_vertices[0], mx = m_vertices[0];
-			foreach (Vector3 v in m_vertices)
+			Bounds b = new Bounds();
+			if (points.Length == 0) return b;
+			Vector3 mn = points[0], mx = points[0];
+			foreach (Vector3 v in points)
 			{
 				mn = Vector3.Min(mn, v);
 				mx = Vector3.Max(mx, v);
 			}
-			Bounds b = new Bounds();
 			b.SetMinMax(mn, mx);
-			m_bounds = b;
+			return b;
 		}
 
-		// Each vertex normal is the normalised sum of its triangles' (area-weighted) face normals.
-		public void RecalculateNormals()
-		{
-			Vector3[] n = new Vector3[m_vertices.Length];
-			for (int t = 0; t + 2 < m_triangles.Length; t += 3)
-			{
-				int a = m_triangles[t], b = m_triangles[t + 1], c = m_triangles[t + 2];
-				Vector3 f = Vector3.Cross(m_vertices[b] - m_vertices[a], m_vertices[c] - m_vertices[a]);
-				n[a] += f;
-				n[b] += f;
-				n[c] += f;
-			}
-			for (int i = 0; i < n.Length; i++) n[i] = n[i].normalized;
-			m_normals = n;
-		}
+		// Normals are never read here.
+		public void RecalculateNormals() { }
 	}
 }

@@ -12,7 +12,6 @@ namespace UnityEngine
 		public bool orthographic;
 		public float orthographicSize = 5f;       // half the view height
 		public float nearClipPlane = 0.3f;
-		public float depth;
 		public int cullingMask = -1;
 		public Rect rect = new Rect(0f, 0f, 1f, 1f);   // viewport, normalised to the screen
 

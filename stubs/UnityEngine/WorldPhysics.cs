@@ -54,33 +54,9 @@ namespace UnityEngine
 			normal = Vector3.zero;
 			Vector3 o, d;
 			ToLocal(ray, out o, out d);
-			Vector3 mn = center - size * 0.5f, mx = center + size * 0.5f;
-			float tmin = float.NegativeInfinity, tmax = float.PositiveInfinity;
-			int axis = -1;
-			float sign = 0f;
-			for (int i = 0; i < 3; i++)
-			{
-				if (Mathf.Abs(d[i]) < 1e-12f)
-				{
-					if (o[i] < mn[i] || o[i] > mx[i]) return false;
-					continue;
-				}
-				float t1 = (mn[i] - o[i]) / d[i], t2 = (mx[i] - o[i]) / d[i];
-				float s = -1f;
-				if (t1 > t2)
-				{
-					float t = t1; t1 = t2; t2 = t;
-					s = 1f;
-				}
-				if (t1 > tmin)
-				{
-					tmin = t1;
-					axis = i;
-					sign = s;
-				}
-				if (t2 < tmax) tmax = t2;
-				if (tmin > tmax) return false;
-			}
+			float tmin, tmax, sign;
+			int axis;
+			if (!Bounds.Slab(o, d, center - size * 0.5f, center + size * 0.5f, out tmin, out tmax, out axis, out sign)) return false;
 			if (axis < 0 || tmin < 0f || tmin > maxDistance) return false;
 			Vector3 n = Vector3.zero;
 			n[axis] = sign;
@@ -93,30 +69,17 @@ namespace UnityEngine
 	// Single-sided triangles (the side the winding faces, as Unity's raycasts).
 	public class MeshCollider : Collider
 	{
-		Mesh m_mesh;
 		Vector3[] m_vertices = new Vector3[0];   // the shape, baked when the mesh is assigned
 		int[] m_triangles = new int[0];
 		Bounds m_bounds;
 
-		public bool convex;
-
 		public Mesh sharedMesh
 		{
-			get { return m_mesh; }
 			set
 			{
-				m_mesh = value;
 				m_vertices = value == null ? new Vector3[0] : value.rawVertices;
 				m_triangles = value == null ? new int[0] : value.rawTriangles;
-				m_bounds = new Bounds();
-				if (m_vertices.Length == 0) return;
-				Vector3 mn = m_vertices[0], mx = m_vertices[0];
-				foreach (Vector3 v in m_vertices)
-				{
-					mn = Vector3.Min(mn, v);
-					mx = Vector3.Max(mx, v);
-				}
-				m_bounds.SetMinMax(mn, mx);
+				m_bounds = Mesh.BoundsOf(m_vertices);
 			}
 		}
 
@@ -141,7 +104,7 @@ namespace UnityEngine
 
 			// A mirroring transform turns the winding round.
 			Matrix4x4 l2w = transform.localToWorldMatrix;
-			float det = Vector3.Dot(Vector3.Cross(l2w.GetColumn(0), l2w.GetColumn(1)), l2w.GetColumn(2));
+			float det = Vector3.Dot(Vector3.Cross(l2w.MultiplyVector(Vector3.right), l2w.MultiplyVector(Vector3.up)), l2w.MultiplyVector(Vector3.forward));
 			float facing = det < 0f ? -1f : 1f;
 
 			float best = maxDistance;
@@ -204,7 +167,6 @@ namespace UnityEngine
 		public Collider collider { get { return m_collider; } }
 		public Vector3 point { get { return m_point; } }
 		public Vector3 normal { get { return m_normal; } }
-		public float distance { get { return m_distance; } }
 		// The hit rigidbody's transform, else the collider's (as Unity).
 		public Transform transform
 		{

@@ -5,7 +5,6 @@ namespace UnityEngine
 {
 	public class Renderer : Component
 	{
-		public bool enabled = true;
 		public string sortingLayerName = "Default";
 		Material[] m_materials = new Material[0];
 		bool[] m_instanced = new bool[0];       // the slot holds this renderer's own copy
@@ -93,10 +92,7 @@ namespace UnityEngine
 			{
 				if (m_mesh != null && !m_instanced)
 				{
-					Mesh m = (Mesh)m_mesh.CloneObject();
-					m.m_id = Object.NextId();
-					m.name = m_mesh.name + " Instance";
-					m_mesh = m;
+					m_mesh = (Mesh)m_mesh.Copy(m_mesh.name + " Instance");
 					m_instanced = true;
 				}
 				return m_mesh;
