@@ -22,17 +22,14 @@ public static class Program {
 		return Session.errors > 0 ? 1 : 0;
 	}
 
-	// Sets the engine up (afresh, so tests can boot again) and loads the Loader scene, which loads
-	// the Kitchen at its frame 40.
-	public static void Boot(string dataPath) {
-		Engine.Reset();
+	// Sets the engine up and loads the Loader scene, which loads the Kitchen at its frame 40.
+	static void Boot(string dataPath) {
 		string[] layers = { "Dough", "Chunks", "Table", "ChunkTrigger", "SceneMenuButton", "CookieCutter", "CookieCutterButton", "HUD3D", "LoaderOverlay" };
 		for (int i = 0; i < layers.Length; i++) Engine.layerNames[8 + i] = layers[i];
 		Engine.dataPath = Path.GetFullPath(dataPath);
 		Directory.CreateDirectory(Engine.dataPath);
 		Global.debugLogging = true;
 		Session.Reset();
-		Engine.log -= Session.Log;
 		Engine.log += Session.Log;
 		Engine.RegisterScene("Loader", LoaderScene.Build);
 		Engine.RegisterScene("Kitchen", delegate { Session.Event("kitchen: building"); Kitchen.Build(); });

@@ -26,14 +26,10 @@ public static class Session {
 	static readonly CultureInfo inv = CultureInfo.InvariantCulture;
 	const BindingFlags All = BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Instance | BindingFlags.Static;
 
-	// Forgets what has been seen; files already under the data path count as old.
+	// Files already under the data path count as old.
 	public static void Reset() {
-		watches.Clear(); playing.Clear(); files.Clear();
-		loader = null; loadRequested = loaderStopped = loaderClosed = false;
-		dotPrints = 0; gameState = hudState = camArrived = null; analyticsSeen = 0; errors = 0; earlySeed = null;
-		if (Engine.dataPath != null && Directory.Exists(Engine.dataPath))
-			foreach (string f in Directory.GetFiles(Engine.dataPath, "*", SearchOption.AllDirectories))
-				files[f] = File.GetLastWriteTimeUtc(f);
+		foreach (string f in Directory.GetFiles(Engine.dataPath, "*", SearchOption.AllDirectories))
+			files[f] = File.GetLastWriteTimeUtc(f);
 	}
 
 	// Other scene builders add values to watch: printed as "label: value" whenever it changes.
