@@ -42,16 +42,8 @@ public static partial class Kitchen {
 		GameObject pd = Obj("PlayerDough");
 		pd.tag = "Dough";
 		pd.layer = doughLayer;
-		DoughManager pdm = pd.AddComponent<DoughManager>();
-		pdm.isCookie = false;
-		pdm.createDoughOnStartup = true;
+		DoughManager pdm = TableDough(pd, "", doughSize);
 		pdm.fingerDrag = fd;
-		pdm.doughMat = Mat("DoughMat");
-		pdm.icingMat = Mat("IcingMat");
-		pdm.baseWidth = doughGrid;
-		pdm.baseHeight = doughGrid;
-		pdm.sizeX = doughSize;
-		pdm.sizeY = doughSize;
 
 		DoughCutter dc = pd.AddComponent<DoughCutter>();
 		// A cookie is 32 of the dough's 128 cells across (its own grid 31), so the icing brush
@@ -74,16 +66,8 @@ public static partial class Kitchen {
 
 		// Bing's dough in front of Bing; it takes no touches, so it stays off the Dough and Table layers.
 		GameObject bd = Obj("BingDough", null, new Vector3(3, 0, 0.8f));
-		DoughManager bdm = bd.AddComponent<DoughManager>();
-		bdm.isCookie = false;
-		bdm.createDoughOnStartup = true;
+		DoughManager bdm = TableDough(bd, "Bing", 1.5f);
 		bdm.bingDough = true;
-		bdm.doughMat = Mat("BingDoughMat");
-		bdm.icingMat = Mat("BingIcingMat");
-		bdm.baseWidth = doughGrid;
-		bdm.baseHeight = doughGrid;
-		bdm.sizeX = 1.5f;
-		bdm.sizeY = 1.5f;
 
 		gm.playerDough = pdm;
 		gm.bingDough = bdm;
@@ -180,6 +164,20 @@ public static partial class Kitchen {
 		Session.Watch("cut cookies", CutCookies);
 		Session.Watch("decorations", DecorationMeasure);
 		Session.Watch("cookies decorated", CookiesDecorated);
+	}
+
+	// A dough on the table, size units square, that makes its mesh at startup.
+	static DoughManager TableDough(GameObject go, string matPrefix, float size) {
+		DoughManager dm = go.AddComponent<DoughManager>();
+		dm.isCookie = false;
+		dm.createDoughOnStartup = true;
+		dm.doughMat = Mat(matPrefix + "DoughMat");
+		dm.icingMat = Mat(matPrefix + "IcingMat");
+		dm.baseWidth = doughGrid;
+		dm.baseHeight = doughGrid;
+		dm.sizeX = size;
+		dm.sizeY = size;
+		return dm;
 	}
 
 	// The player's dough: summed and peak height of its grid, the cells it covers, the empty cells
