@@ -459,7 +459,7 @@ public class DoughManager : MonoBehaviour
 
 	public float DoughHeight(Vector2 pos)
 	{
-		// Truncates pos and uses the (width + 1) vertex stride, with no bounds check.
-		return doughDMod.h0[(int)pos.y * (width + 1) + (int)pos.x];
+		// Truncates pos; a point off the grid reads 0.
+		return doughDMod.GetHeight((int)pos.x, (int)pos.y);
 	}
 }

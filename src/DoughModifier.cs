@@ -199,7 +199,7 @@ public class DoughModifier : MonoBehaviour {
 	public float GetHeight(Vector2 pos) {
 		int x = (int)pos.x;
 		int y = (int)pos.y;
-		return h0[(y * meshWidthV) + x];
+		return GetHeight(x, y);
 	}
 	
 	/// <summary>

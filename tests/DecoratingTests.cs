@@ -70,18 +70,21 @@ public class DecoratingTests
 		Assert.Contains("] sound: Flop/Decorating/", spent);
 	}
 
-	// A tap on the cookie puts a strawberry there; pressed again, it is carried off onto the table.
+	// A tap on the cookie puts a strawberry there; pressed again, it is carried off onto the table left
+	// of the cookie (off the dough's grid), and pressed there it is brought back.
 	[Fact]
 	public void APlacedPieceCanBeMovedAgain()
 	{
 		Play run = new Play(Baked("tap deco_Healthy", "wait 2.2", "tap deco_Strawberries", "wait 2.2", "print", "tap Cookie_0", "wait 1", "print",
-			"drag Cookie_0 0 0 1.2 0 1", "wait 1", "print"));
+			"drag Cookie_0 0 0 -1.6 0.3 4", "wait 1", "print", "drag Table -1.6 0.3 -0.1 0.1 1", "wait 1", "print"));
 		string[] deco = Printed(run, "decorations"), on = Printed(run, "cookies decorated");
 		Assert.Contains("New movable: ES_HEALTHY_01", run.output);
 		Assert.EndsWith("0 held, 0 on it", on[0]);
 		Assert.EndsWith("1 held, 1 on it", on[1]);
 		Assert.EndsWith("0 held, 0 on it", on[2]);
 		Assert.Equal(Number(deco[1], "table") + 1, Number(deco[2], "table"));
+		Assert.EndsWith("1 held, 1 on it", on[3]);
+		Assert.Equal(Number(deco[2], "table") - 1, Number(deco[3], "table"));
 		Assert.DoesNotContain("error:", run.output);
 		Assert.DoesNotContain("ERROR:", run.output);
 	}
