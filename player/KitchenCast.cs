@@ -231,7 +231,7 @@ public static partial class Kitchen {
 		CastClip(c, "EndingIdle", 2);
 		CastClip(c, "Wave", 2);
 		CastClip(c, "LookUp", 1.5f);
-		CastClip(c, "BreakDough", 7);
+		CastClip(c, "BreakDough", 7).Event(5, "TearDough");
 		CastClip(c, "RollingAdvice", 5);
 		CastClip(c, "CutCookieMoment", 4);
 		CastClip(c, "Decorate", 9).Event(1, "AddIcing").Event(1.2f, "DecoSetResponse", 0)

@@ -19,7 +19,7 @@ using UnityEngine;
 //   "EndingIdle"      2   once    closes each round of an activity (two actions, then this)
 //   "Wave"            2   once
 //   "LookUp"          1.5 once    Bing looks up at the player when the view comes to him
-//   "BreakDough"      7   once    Bing moment: his dough tears
+//   "BreakDough"      7   once    Bing moment: his dough tears  TearDough at 5
 //   "RollingAdvice"   5   once    Bing moment: he shows how to roll
 //   "CutCookieMoment" 4   once    single-cookie cut-out: he cuts a cookie of his own
 //   "Decorate"        9   once    decoration set: AddIcing at 1, DecoSetResponse(0) at 1.2,
@@ -88,6 +88,7 @@ public class BingAnimationManager : MonoBehaviour {
 	}
 
 	const float BREAK_DOUGH_LINE_TIME = 7;		//	with Flop's "oh dear" after his 7 s hold
+	const int BREAK_DOUGH_GAP_ROWS = 6;			//	rows of his dough the tear empties
 	const float MOMENT_MIN_TIME = 3;			//	lets Flop's rolling advice line (at 2 s) get queued
 
 	public GameObject	bing;
@@ -552,6 +553,14 @@ public class BingAnimationManager : MonoBehaviour {
 			SetState(eBingState.EBS_BING_MOMENT_BREAK_DOUGH);
 			FlopAnimationManager.sInst.SetState(FlopAnimationManager.eFlopState.EFS_BING_MOMENT_BREAK_DOUGH);
 		}
+	}
+
+	/// <summary>
+	/// BreakDough's event: his dough tears apart.
+	/// </summary>
+	void TearDough()
+	{
+		GameManager.sInst.bingDough.doughDMod.ApplySpecialCut(BREAK_DOUGH_GAP_ROWS);
 	}
 
 	void EndMoment()

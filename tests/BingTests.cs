@@ -42,6 +42,26 @@ public class BingTests
 		Assert.Contains("state_change: state_name=baking, CookiesCut=1", run.Events("analytics"));
 	}
 
+	// Prodded in dough (this seed picks the break-dough moment), Bing's dough tears during the moment.
+	[Fact]
+	public void InTheBreakDoughMomentBingsDoughTears()
+	{
+		Play run = new Play("seed 64", "wait 5", "tap feature_MainMenuPlay", "wait 27", "tap feature_BingButton", "wait 14");
+
+		int at = run.output.IndexOf("BING: New State: EBS_BING_MOMENT_BREAK_DOUGH");
+		string moment = run.output.Substring(at, run.output.IndexOf("BING: Moment finished") - at);
+		Assert.Matches("bing clip: BreakDough[\\s\\S]*BREAKING BINGS DOUGH[\\s\\S]*bing dough: ", moment);
+		// His dough's total before the moment, then during it: a band of it is gone.
+		float before = Total(Regex.Matches(run.output.Substring(0, at), "bing dough: total ([\\d.]+)").Last());
+		float during = Total(Regex.Match(moment, "bing dough: total ([\\d.]+)"));
+		Assert.True(during < before - 20, before + " -> " + during);
+	}
+
+	static float Total(Match m)
+	{
+		return float.Parse(m.Groups[1].Value, System.Globalization.CultureInfo.InvariantCulture);
+	}
+
 	[Fact]
 	public void TappingBingNeedsTheToolMenuThenHeSaysHello()
 	{
