@@ -52,14 +52,9 @@ public class BingTests
 		string moment = run.output.Substring(at, run.output.IndexOf("BING: Moment finished") - at);
 		Assert.Matches("bing clip: BreakDough[\\s\\S]*BREAKING BINGS DOUGH[\\s\\S]*bing dough: ", moment);
 		// His dough's total before the moment, then during it: a band of it is gone.
-		float before = Total(Regex.Matches(run.output.Substring(0, at), "bing dough: total ([\\d.]+)").Last());
-		float during = Total(Regex.Match(moment, "bing dough: total ([\\d.]+)"));
+		float before = DecoratingTests.Number(Regex.Matches(run.output.Substring(0, at), "bing dough: total [\\d.]+").Last().Value, "total");
+		float during = DecoratingTests.Number(moment.Substring(moment.IndexOf("bing dough: ")), "total");
 		Assert.True(during < before - 20, before + " -> " + during);
-	}
-
-	static float Total(Match m)
-	{
-		return float.Parse(m.Groups[1].Value, System.Globalization.CultureInfo.InvariantCulture);
 	}
 
 	[Fact]

@@ -31,7 +31,7 @@ public class DecoratingTests
 	}
 
 	// The number after a word in a watch's value.
-	static float Number(string s, string word)
+	internal static float Number(string s, string word)
 	{
 		string rest = s.Substring(s.IndexOf(word + " ") + word.Length + 1);
 		return float.Parse(new string(rest.TakeWhile(c => c == '-' || c == '.' || char.IsDigit(c)).ToArray()), System.Globalization.CultureInfo.InvariantCulture);
