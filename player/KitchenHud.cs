@@ -119,6 +119,7 @@ public static partial class Kitchen {
 
 		Session.Watch("hud picked", HudPicked);
 		Session.Watch("parents page", ParentsPage);
+		Session.Watch("cutter alert", delegate { return cookieCutter.GetComponent<PeriodicFX>().enabled ? "on" : "off"; });
 		Session.Watch("tool picked", delegate {
 			return ToolManager.sInst == null ? "none" : gm.fingerAction + " index " + gm.fingerActionIndex[(int)gm.fingerAction] + ", ToolManager " + ToolManager.sInst.currentTool;
 		});

@@ -260,7 +260,8 @@ public class GameManager : MonoBehaviour
         eatCookieCountOverall = 0;
         photosTaken = 0;
 
-        roundStart = 0;
+        // No cut alert until the kitchen intro starts the round's timer.
+        roundStart = Mathf.Infinity;
         cutAlertSet = false;
 
         saidIntroComment = false;

@@ -59,11 +59,12 @@ public class PresentationTests
 	}
 
 	// No returns to the presentation menu; Yes fades out, starts again and runs the short intro into
-	// dough play, without the main menu.
+	// dough play, without the main menu and, three minutes after the app started, without the cut
+	// alert.
 	[Fact]
 	public void RestartAsksThenStartsAgain()
 	{
-		Play run = new Play(Presenting("tap feature_Restart", "wait 2.2", "tap feature_RestartNo", "wait 2.2", "tap feature_Restart", "wait 2.2",
+		Play run = new Play(Presenting("wait 85", "tap feature_Restart", "wait 2.2", "tap feature_RestartNo", "wait 2.2", "tap feature_Restart", "wait 2.2",
 			"tap feature_RestartYes", "wait 0.3", "print", "wait 15"));
 		Assert.Equal(new[] { "ES_MENU_RESTART [feature_RestartNo feature_RestartYes]", "ES_MENU_MAIN [feature_Eat feature_Photo feature_Restart feature_ViewSwap]",
 			"ES_MENU_RESTART [feature_RestartNo feature_RestartYes]" }, run.Events("hud").SkipWhile(h => !h.StartsWith("ES_MENU_RESTART")).Take(3));
@@ -76,6 +77,7 @@ public class PresentationTests
 		Assert.Contains("BING: New State: EBS_STARTUP_SHORT_M", restart);
 		Assert.DoesNotContain("EFS_INTRO_PRE_ROLL_M", restart);
 		Assert.EndsWith("shown", run.Events("bing dough").Last());
+		Assert.DoesNotContain("on", run.Events("cutter alert"));
 		Assert.Contains("game=EGS_DOUGH", run.Status);
 	}
 }
