@@ -164,6 +164,9 @@ public class ObjectFader : MonoBehaviour
 	{
 		if(instant)
 		{
+			// A shown object must still finish, even once its own fade has completed.
+			if(fadeVal > 0)
+				this.enabled = true;
 			fadeVal = fadeIn ? 1 : 0;
 		}
 		
@@ -202,8 +205,8 @@ public class ObjectFader : MonoBehaviour
         {
             if (fadeVal == 0)
             {
-                // Already invisible: finishes only if a fade was still running, so the callback is
-                // not sent again.
+                // Already invisible: finishes only if a fade was still running or an instant fade
+                // has just hidden it, so the callback is not sent again.
                 if (this.enabled)
                 {
                     FinishFade();

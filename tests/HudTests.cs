@@ -61,6 +61,26 @@ public class HudTests
 		Assert.Contains("view=EVS_TABLE hud=ES_MENU_DOWN", run.Status);
 	}
 
+	// An instant fade-out hides an object whose fade-in has finished, and calls back.
+	[Fact]
+	public void AnInstantFadeOutHidesAShownObject()
+	{
+		Engine.Reset();
+		GameObject go = new GameObject("faded");
+		go.AddComponent<MeshRenderer>().material = new Material(Shader.Find("plain"));
+		ObjectFader fader = go.AddComponent<ObjectFader>();
+		int calls = 0;
+		fader.d_onFadeOut = delegate { calls++; };
+		fader.Fade(true);
+		for (int n = 0; n < 10; n++)
+			Engine.Frame();
+		Assert.True(go.activeSelf);
+		fader.FadeInstant(false, true);
+		Assert.False(go.activeSelf);
+		Assert.Equal(0f, go.renderer.material.color.a);
+		Assert.Equal(2, calls);
+	}
+
 	[Fact]
 	public void FindChildFindsInactiveDescendantsAtAnyDepth()
 	{
