@@ -23,6 +23,7 @@ public class UIFader : MonoBehaviour
 
 		sInst = this;
 		GetComponent<UnityEngine.UI.Image>().color = Color.black;
+		fadeValue = 1;
 	}
 
 	void Start () 
