@@ -126,12 +126,12 @@ public static class Global
 	}
 
     /// <summary>
-    /// Range(0, 100) yields 0..99 and the test is &lt;=, so perc 0 still passes 1 time in 100 and
-    /// perc 99 or more always passes.
+    /// Range(0, 100) yields 0..99 and the test is &lt;, so perc 0 never passes and perc 100 or
+    /// more always passes.
     /// </summary>
     public static bool RandomPercentage(int perc)
     {
-        return Random.Range(0, Global.MAX_LEVELS) <= perc;
+        return Random.Range(0, Global.MAX_LEVELS) < perc;
     }
 
     public static string GetRandomString(params string[] strings)
