@@ -71,7 +71,7 @@ public class PoolManager
             poolRoot = poolObj;
             __poolCount++;
         }
-        else if(prefabs != null)//Create more instances
+        else if(prefabs != null && prefabs.Length > 0)//Create more instances
         {
             for (int i = 0; i < poolIncrements; i++)
             {
