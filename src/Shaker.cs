@@ -316,8 +316,9 @@ public class Shaker : MonoBehaviour
 		
 			// Check whether we are over the table. If not, destroy, if so return to pool
 			{
-				// Dropped over the table or over a chunk that already sits on the table.
-				if (lastTouchedObject.CompareTag("Table") || IsOnTable(lastTouchedObject))
+				// Dropped over the table or over a chunk that already sits on the table (a last touch
+				// that hit nothing counts as over the cake).
+				if (lastTouchedObject != null && (lastTouchedObject.CompareTag("Table") || IsOnTable(lastTouchedObject)))
 				{
 					if (!SetOnTable(activeChunk))
 					{
