@@ -320,12 +320,16 @@ public class Shaker : MonoBehaviour
 				// that hit nothing counts as over the cake).
 				if (lastTouchedObject != null && (lastTouchedObject.CompareTag("Table") || IsOnTable(lastTouchedObject)))
 				{
+					// A piece from the cake no longer counts against its limit once on the table.
+					bool fromCake = !IsOnTable(activeChunk);
 					if (!SetOnTable(activeChunk))
 					{
 						activeChunk.GetComponent<ChunkManager>().SetFadeout();
 						GameManager.sInst.activeDough.totalNumShook--;
 						activeChunk.collider.enabled = false;	// Disable the collider before they fade away
 					}	
+					else if (fromCake)
+						GameManager.sInst.activeDough.totalNumShook--;
 				}
 				else {
 					// Destroy if we are over the max!

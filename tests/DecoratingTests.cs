@@ -71,7 +71,8 @@ public class DecoratingTests
 	}
 
 	// A tap on the cookie puts a strawberry there; pressed again, it is carried off onto the table left
-	// of the cookie (off the dough's grid), and pressed there it is brought back.
+	// of the cookie (off the dough's grid), and pressed there it is brought back. Only the pieces on
+	// the cookie count against its limit, not the one the button's tap dropped on the table.
 	[Fact]
 	public void APlacedPieceCanBeMovedAgain()
 	{
@@ -85,6 +86,7 @@ public class DecoratingTests
 		Assert.Equal(Number(deco[1], "table") + 1, Number(deco[2], "table"));
 		Assert.EndsWith("1 held, 1 on it", on[3]);
 		Assert.Equal(Number(deco[2], "table") - 1, Number(deco[3], "table"));
+		Assert.Equal(new float[] { 0, 1, 0, 1 }, deco.Select(d => Number(d, "decorations")));
 		Assert.DoesNotContain("error:", run.output);
 		Assert.DoesNotContain("ERROR:", run.output);
 	}
