@@ -107,8 +107,9 @@ public class SprinkleMover : MonoBehaviour
 		// Return to pool
 		GetComponent<PoolObject>().Return();
 
-		// No longer counts towards cake
-		GameManager.sInst.activeDough.totalNumShook--;
+		// No longer counts towards cake (a table drop never did)
+		if (!onTable)
+			GameManager.sInst.activeDough.totalNumShook--;
 
 		GetComponent<SprinkleMover>().fadingOut = false;
 

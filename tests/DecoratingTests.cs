@@ -51,13 +51,14 @@ public class DecoratingTests
 		Assert.Contains("] sound: SFX/IcingSqueeze", run.output.Substring(run.output.IndexOf("> drag Cookie_0")));
 	}
 
-	// Sprinkles land on the cookie, or on the table beside it (not counted on the cookie); at 70 on
-	// the cookie the shaker is spent, and shaking it again makes Flop say so.
+	// Sprinkles land on the cookie, or on the table beside it (not counted on the cookie, nor taken
+	// off its count when the table is full and they fade); at 70 on the cookie the shaker is spent,
+	// and shaking it again makes Flop say so.
 	[Fact]
 	public void ShakingSprinklesTheCookieAndTheTableTillTheShakerIsSpent()
 	{
 		Play run = new Play(Baked("tap deco_Shakers", "wait 2.2", "hold Cookie_0 1", "wait 1", "print",
-			"drag Table 1.6 0 1.6 0 1", "wait 1", "print", "hold Cookie_0 4", "wait 1", "print", "hold Cookie_0 1", "wait 3"));
+			"drag Table 1.6 0 1.6 0 5", "wait 1", "print", "hold Cookie_0 4", "wait 1", "print", "hold Cookie_0 1", "wait 3"));
 		string[] deco = Printed(run, "decorations"), on = Printed(run, "cookies decorated");
 		float shaken = Number(deco[0], "decorations");
 		Assert.True(shaken > 10);
