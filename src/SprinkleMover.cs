@@ -38,8 +38,7 @@ public class SprinkleMover : MonoBehaviour
 		}
 
 			
-		// hit.transform is null after a miss.
-		Global.DebugLog("SHAKE Target: " + hit.transform.position);
+		Global.DebugLog("SHAKE Target: " + targetHeight);
 	}
 
 	public void SetTarget(float targetY, Vector3 normal, bool newOnTable)
