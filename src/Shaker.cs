@@ -139,12 +139,12 @@ public class Shaker : MonoBehaviour
 				if (!OutOfSprinkles() &&
 					GameManager.sInst.activeDough.totalNumShook < maxTotalSprinkles)
 				{ // Generate new
-					PoolObject p = sprinkles[(int)currentSprinkle].Get();
-
 					// Without a touch target there is nowhere to aim, so the rest of this step is
-					// abandoned.
+					// abandoned before a sprinkle is taken from the pool.
 					if (lastTouchedObject == null)
 						return;
+
+					PoolObject p = sprinkles[(int)currentSprinkle].Get();
 					
 					bool onTable = lastTouchedObject.CompareTag("Table");
 
