@@ -97,6 +97,9 @@ public class PhotoManager : MonoBehaviour
 
 	private void GetCaptureArea(Rect clippedRegion)
 	{
+		// The last photo's texture is freed before the next is made.
+		if (currentImage != null)
+			Destroy(currentImage);
 		// RGB24 with no alpha and no mipmaps; the size comes from the rect, here the full screen.
 		currentImage = new Texture2D((int)clippedRegion.width, (int)clippedRegion.height, TextureFormat.RGB24, false);
 		currentImage.ReadPixels(clippedRegion, 0, 0, false);
