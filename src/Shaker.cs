@@ -406,8 +406,9 @@ public class Shaker : MonoBehaviour
 					// Enable / disable baby colliers (icing chunks)
 					if (temp.transform.childCount > 0)
 					{
-						// Child colliders only respond while a placed topping is the current tool.
-						temp.transform.GetChild(0).collider.enabled = IsCurrentPlaced();
+						// Child colliders only respond while a placed topping is the current tool and
+						// colliders are not forced off.
+						temp.transform.GetChild(0).collider.enabled = !forceOff && IsCurrentPlaced();
 					}
 				}
 			}
