@@ -213,7 +213,7 @@ public class GameManager : MonoBehaviour
     void Start()
     {
         activeDough = playerDough;
-        UIFader.SetFader(true, 0, 0, true);
+        UIFader.SetFader(true, 0, 0);
         InitSounds();
         DevPanel.SetWidthFraction(1);
         

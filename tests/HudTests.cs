@@ -81,24 +81,6 @@ public class HudTests
 		Assert.Equal(2, calls);
 	}
 
-	// The screen fader starts black: a plain fade-in clears it over its time, not at once.
-	[Fact]
-	public void TheScreenFaderStartsBlackAndFadesIn()
-	{
-		Engine.Reset();
-		GameObject go = new GameObject("fader");
-		go.AddComponent<CanvasRenderer>();
-		UnityEngine.UI.Image image = go.AddComponent<UnityEngine.UI.Image>();
-		UIFader fader = go.AddComponent<UIFader>();
-		fader.fadeTime = 0.5f;
-		fader.fadeStyle = new AnimationCurve[] { new AnimationCurve(new Keyframe(0f, 0f), new Keyframe(1f, 1f)) };
-		fader.colours = new Color[] { Color.black };
-		UIFader.SetFader(false);
-		Engine.Frame();
-		Assert.False(UIFader.IsFinished());
-		Assert.True(go.activeSelf && image.color.a > 0.5f);
-	}
-
 	[Fact]
 	public void FindChildFindsInactiveDescendantsAtAnyDepth()
 	{

@@ -2,10 +2,12 @@ using Xunit;
 
 public class StartTests
 {
+	// The Kitchen comes in under a black screen that then fades in.
 	[Fact]
 	public void WaitingRunsTheLoaderIntoTheMainMenu()
 	{
-		Play run = new Play("wait 5");
+		Play run = new Play("wait 1.4", "print", "wait 3.6");
+		Assert.Contains("  fader: fading", run.output);
 		Assert.True(run.Events("loader dots").Length >= 2);
 		Assert.Contains("[f=40] kitchen: load requested", run.output);
 		Assert.Equal(new[] { "EGS_PRE_STARTUP", "EGS_STARTUP", "EGS_MAIN_MENU" }, run.Events("game"));
