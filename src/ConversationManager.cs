@@ -6,7 +6,7 @@ using UnityEngine.UI;
 public class ConversationManager : MonoBehaviour 
 {
 	/// <summary>
-	/// Seconds a tool has been held, or seconds without a press, before help lines get a chance.
+	/// Seconds a tool has been held before help lines get a chance.
 	/// </summary>
 	private float IDLE_TOOL_TIME = 30f;
 	public static float IDLE_MUTE_TIME
@@ -265,8 +265,8 @@ public class ConversationManager : MonoBehaviour
 			}
 		}
 
-		//idle advice - only if the player has been idle for IDLE_TOOL_TIME seconds
-		else if (FingerDrag.lastPressTime + IDLE_TOOL_TIME < Time.time)
+		//idle advice - only if the player has been idle for most of IDLE_MUTE_TIME (conversations stop after all of it)
+		else if (FingerDrag.IsMutingNearlyIdle())
 		{
 			// When the other 50% fails, nothing plays this round, but convActive is already true,
 			// so the wait restarts once voices are quiet.
@@ -662,7 +662,7 @@ public class ConversationManager : MonoBehaviour
 			randomStyle = (eConvStyleUp)(((int)randomStyle + 1) % (int)eConvStyleUp.ECSU_MAX);
 
 		//help
-		if (FingerDrag.lastPressTime + IDLE_TOOL_TIME < Time.time && Global.RandomPercentage(70))
+		if (FingerDrag.IsMutingNearlyIdle() && Global.RandomPercentage(70))
 		{
 			randomStyle = eConvStyleUp.ECSU_FLOP_ADVICE_IDLE;
 		}

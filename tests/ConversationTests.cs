@@ -32,14 +32,16 @@ public class ConversationTests
 		Assert.True(said[1].frame - said[0].frame >= 60, "Flop spoke over Bing's 2 s line");
 	}
 
-	// With the tool menu up Flop and Bing chatter; 30 s after the last touch (IDLE_MUTE_TIME) they
-	// stop, Bing's asking for his next tool too, and the next touch brings the chatter back.
+	// With the tool menu up Flop and Bing chatter, and Flop gives his idle advice as 30 s after the
+	// last touch (IDLE_MUTE_TIME) nears; then they stop, Bing's asking for his next tool too, and
+	// the next touch brings the chatter back.
 	[Fact]
 	public void TheChatterStopsWithoutTouchesAndComesBackWithOne()
 	{
-		Play run = new Play("seed 5", "wait 5", "tap feature_MainMenuPlay", "wait 30", "tap feature_BingButton", "wait 40", "wait 60",
+		Play run = new Play("seed 4", "wait 5", "tap feature_MainMenuPlay", "wait 30", "tap feature_BingButton", "wait 40", "wait 60",
 			"tap Table", "wait 30");
 		Assert.NotEmpty(Voices(Part(run, 5)));
+		Assert.Contains("Conversation UP: ECSU_FLOP_ADVICE_IDLE", Part(run, 5));
 		Assert.Contains("BING: Next tool: ", Part(run, 6));
 		Assert.Empty(Voices(Part(run, 6)));
 		Assert.NotEmpty(Voices(Part(run, 8)));
