@@ -119,7 +119,7 @@ public class SoundManager : MonoBehaviour
 		if (soundMode != 0)
 		{
 			// Have to schedule sound induvidually
-			sfxRef[(int)sound].Play((ulong)(44100.0f * delay / sfxRef[(int)sound].clip.frequency));
+			sfxRef[(int)sound].Play((ulong)(44100.0f * delay));
 		}
 	}
 
@@ -165,7 +165,7 @@ public class SoundManager : MonoBehaviour
 		currMusicTrack = musicTrack;
 
 		// Only mode 1 plays music; the track is still recorded as current when sound is off.
-		if (soundMode == 1)
+		if (soundMode == 1 && musicTrack != eMusic.MUSIC_OFF)
 			musicRef[(int)musicTrack].Play();
 	}
 

@@ -100,4 +100,31 @@ public class SoundsTests
 		Assert.Equal("Flop/Generic/11Oh", run.Events("sound").Last());
 		Assert.Equal(new[] { "True", "False" }, Regex.Matches(run.output, "AnyVoicesActiveOrQueued returned (\\w+)").Select(m => m.Groups[1].Value));
 	}
+
+	// SoundManager: a sound asked for a second ahead starts a second later, so its 2 s clip still
+	// plays 2.5 s on, and the off track stops the music.
+	[Fact]
+	public void SoundManagerDelaysASoundAndTurnsTheMusicOff()
+	{
+		Engine.Reset();
+		SoundManager.sInst = null;
+		GameObject audio = new GameObject("Audio");
+		audio.SetActive(false);
+		SoundManager sm = audio.AddComponent<SoundManager>();
+		AudioSource sfx = audio.AddComponent<AudioSource>(), music = audio.AddComponent<AudioSource>();
+		sm.sfx = new[] { new SoundManager.SoundSfx { sfx = SoundManager.eSfx.SFX_ROLLING_HAPPY, sound = sfx } };
+		sm.music = new[] { new SoundManager.SoundMusic { track = SoundManager.eMusic.MUSIC_MAIN, sound = music } };
+		audio.SetActive(true);
+		sfx.clip = Resources.Load<AudioClip>("Test/Sfx");
+		music.clip = Resources.Load<AudioClip>("Test/Music");
+
+		sm.PlaySound(SoundManager.eSfx.SFX_ROLLING_HAPPY, 1f);
+		Frames(75);
+		Assert.True(sfx.isPlaying);
+
+		sm.PlayMusic(SoundManager.eMusic.MUSIC_MAIN);
+		Assert.True(music.isPlaying);
+		sm.PlayMusic(SoundManager.eMusic.MUSIC_OFF);
+		Assert.False(music.isPlaying);
+	}
 }
