@@ -89,16 +89,18 @@ public class SoundsTests
 	}
 
 	// A Flop line through VoiceData: its sound starts through Delays VOICE_DELAY later, once, and
-	// VoiceData's count of pending calls goes back to nothing.
+	// VoiceData's count of pending calls goes back to nothing; a Bing line from an animation event
+	// plays on Bing.
 	[Fact]
 	public void ADelayedVoicePlaysOnce()
 	{
 		Play run = new Play("wait 5", "call VoiceData.PlayFlopVoices fLSOh", "call VoiceData.AnyVoicesActiveOrQueued",
-			"wait 3", "call VoiceData.AnyVoicesActiveOrQueued");
+			"wait 3", "call VoiceData.AnyVoicesActiveOrQueued", "call VoiceDataHelper.PlayBingVoice ls1Hello");
 		Assert.Contains("PlayFlopVoices returned True", run.output);
 		Assert.Single(run.Events("sound"), s => s.StartsWith("Flop/"));
 		Assert.Equal("Flop/Generic/11Oh", run.Events("sound").Last());
 		Assert.Equal(new[] { "True", "False" }, Regex.Matches(run.output, "AnyVoicesActiveOrQueued returned (\\w+)").Select(m => m.Groups[1].Value));
+		Assert.Contains("Playing Bing AnimVoice: ls1Hello", run.output);
 	}
 
 	// SoundManager: a sound asked for a second ahead starts a second later, so its 2 s clip still
