@@ -781,6 +781,8 @@ public class VoiceData : MonoBehaviour {
 						FlopAnimationManager.sInst.BodyAnims(animName);
 					}
 				}
+				else
+					success = false;
 			}
 			else
 			{
@@ -798,6 +800,7 @@ public class VoiceData : MonoBehaviour {
 		else
 		{
 			Global.DebugLogWarning("Flop voice - Tried to interrupt itself: " + animName);
+			success = false;
 		}
 
 		// Cleared on every path, even when Flop was busy and nothing played.
