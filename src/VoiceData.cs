@@ -330,7 +330,8 @@ public class VoiceData : MonoBehaviour {
 		// check. With a single name it picks the same entry again.
 		int idx = Random.Range(0, animNames.Length);
 
-		if (lastBingSound == animNames[idx])
+		AnimData animData;
+		if (lastBingSound == (audioAnimList.TryGetValue(animNames[idx], out animData) ? animData.wavName : animNames[idx]))
 			idx = (idx + 1) % animNames.Length;
 
 		PlayBingVoice(animNames[idx], delay);
@@ -348,7 +349,8 @@ public class VoiceData : MonoBehaviour {
 
 		int idx = Random.Range(0, animNames.Length);
 
-		if (lastBingSound == animNames[idx])
+		AnimData animData;
+		if (lastBingSound == (audioAnimList.TryGetValue(animNames[idx], out animData) ? animData.wavName : animNames[idx]))
 			idx = (idx + 1) % animNames.Length;
 
 		PlayBingVoice(animNames[idx], delay);
@@ -624,21 +626,21 @@ public class VoiceData : MonoBehaviour {
 			if (audioAnimList.TryGetValue(voice, out animData))
 			{
 				// A voice whose lastPlayedTime is 0 counts as never played, so ResetIntervals
-				// makes every voice available again. The exclude check compares keys here but wav
-				// names in the fallback below.
+				// makes every voice available again. The exclude check compares wav names, as the
+				// last sounds hold them.
 				if (animData.repeatInterval > 0f && animData.lastPlayedTime > 0f)
 				{
 					// Has repeat and has played
 					if (animData.lastPlayedTime + animData.repeatInterval < Time.time)
 					{
-						if (excludeSound == string.Empty || voice != excludeSound)
+						if (excludeSound == string.Empty || animData.wavName != excludeSound)
 							available.Add(voice);
 					}
 				}
 				else
 				{
 					// Has no repeat or has not played at all
-					if (excludeSound == string.Empty || voice != excludeSound)
+					if (excludeSound == string.Empty || animData.wavName != excludeSound)
 						available.Add(voice);
 				}
 			}
