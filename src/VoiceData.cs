@@ -536,10 +536,10 @@ public class VoiceData : MonoBehaviour {
 
 	void ConditionalLastSoundSet(ref string lastSound, string newSound)
 	{
-		// Remembers the previous last sound before any change, so the "important sound" checks
-		// read the prior value. Minor sounds never replace the last sound, which lets them repeat
+		// Remembers the sound now played, minor ones too, so the "important sound" checks can tell
+		// a minor one. Minor sounds never replace the last sound, which lets them repeat
 		// freely and keeps the real line as the repeat guard.
-		refLastVoiceSound = lastSound;
+		refLastVoiceSound = newSound;
 
 		foreach (string minSound in minorSounds)
 		{
