@@ -873,7 +873,7 @@ public class FlopAnimationController : MonoBehaviour {
 
 		// This is the seconds left in the current pass. During a transition the incoming clip is
 		// measured instead.
-		float			remaining = animState.length * (1 - animState.normalizedTime);
+		float			remaining = animState.length * (1 - (animState.loop ? animState.normalizedTime % 1 : animState.normalizedTime));
 		
 		if (animNext.nameHash != 0)
 			remaining = animNext.length * (1 - animNext.normalizedTime);
