@@ -1056,7 +1056,7 @@ public class FlopAnimationController : MonoBehaviour {
 		tool_gloveL.SetActive(false);
 		tool_gloveR.SetActive(false);
 		tool_rack.SetActive(false);
-		tool_bowl.SetActive(false);
+		tool_tray.SetActive(false);
 	}
 
 	/// <summary>
