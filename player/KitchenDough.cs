@@ -182,7 +182,7 @@ public static partial class Kitchen {
 
 	// The player's dough: summed and peak height of its grid, the cells it covers, the empty cells
 	// between dough in the same row (a cut groove, a cookie's hole), its centre of mass in grid
-	// cells, and how far it was rolled and pushed.
+	// cells, how far it was rolled and pushed, and its velocities that are not a number.
 	static string DoughMeasure() {
 		DoughModifier m = gm.playerDough.doughDMod;
 		if (m == null || m.meshWidthV == 0) return "none";
@@ -207,6 +207,10 @@ public static partial class Kitchen {
 			if (first >= 0) gaps += last - first + 1;
 		}
 		gaps -= area;
+		int nan = 0;
+		foreach (float[] vel in new[] { m.vel0, m.vel1 })
+			foreach (float v in vel)
+				if (float.IsNaN(v)) nan++;
 		if (total > 0) {
 			cx /= total;
 			cy /= total;
@@ -214,7 +218,7 @@ public static partial class Kitchen {
 		System.Globalization.CultureInfo inv = System.Globalization.CultureInfo.InvariantCulture;
 		return "total " + total.ToString("0.00", inv) + " peak " + peak.ToString("0.000", inv) + " area " + area + " gaps " + gaps
 			+ " centre (" + cx.ToString("0.0", inv) + "," + cy.ToString("0.0", inv) + ")"
-			+ " rolled " + m.doughRollingAmount.ToString("0.0", inv) + " pushed " + m.doughPushingAmount.ToString("0.0", inv);
+			+ " rolled " + m.doughRollingAmount.ToString("0.0", inv) + " pushed " + m.doughPushingAmount.ToString("0.0", inv) + " nan " + nan;
 	}
 
 	// The player's two cookies: hidden, or shown and on the place it follows, with the dough it holds.

@@ -425,8 +425,8 @@ public class DoughManager : MonoBehaviour
 
 				Vector2 p = new Vector2(fp.x - x, fp.y - y);
 				float r = Global.LengthOfVector(p.x, p.y);
-				// When r is zero the normal is NaN, but the branch below still writes it.
-				Vector2 n = p / r;
+				// At the finger centre r is zero; the normal is then zero, so the push there is zero.
+				Vector2 n = r > 0 ? p / r : Vector2.zero;
 
 
 				if (r < fingerRadius)

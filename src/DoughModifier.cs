@@ -226,9 +226,9 @@ public class DoughModifier : MonoBehaviour {
 
 				Vector2 delta = new Vector2(currFingerPos.x - i, currFingerPos.y - j);
 				float len = Global.LengthOfVector(delta.x, delta.y);
-				// At the exact finger centre len is zero and dir is not a number; it is only read
-				// when the finger is not moving.
-				Vector2 dir = delta / len;
+				// At the exact finger centre len is zero and dir is zero; it is only read when the
+				// finger is not moving.
+				Vector2 dir = len > 0 ? delta / len : Vector2.zero;
 				if (len < size) {
 					if (cut) {
 						Vector3 cr = Vector3.Cross(new Vector3(velocity.x, velocity.y, 0), new Vector3(delta.x, delta.y, 0));

@@ -29,10 +29,12 @@ public class DoughTests
 	}
 
 	// A finger drawn up through the lump carries the dough to where it went, and Flop remarks on the push.
+	// A press on the table past the dough's corner lands on the corner vertex and writes no NaN velocity.
 	[Fact]
 	public void FingersPushTheDoughAlongTheDrag()
 	{
-		Play run = Start(1, "tool_Hands", "drag PlayerDough 0 -0.9 0 0.1 1", "wait 2");
+		Play run = Start(1, "tool_Hands", "drag PlayerDough -2 -2 -2 -2 0.3", "drag PlayerDough 0 -0.9 0 0.1 1", "wait 2");
+		Assert.DoesNotMatch(@"dough: .* nan [1-9]", run.output);
 		Assert.StartsWith("EFA_FINGERS", run.Events("tool picked").Last());
 		string before = DoughBefore(run, "drag"), after = run.Events("dough").Last();
 		Assert.True(Value(after, "centre") >= Value(before, "centre") + 1, before + " -> " + after);
