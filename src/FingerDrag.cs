@@ -89,7 +89,7 @@ public class FingerDrag : MonoBehaviour
         // The previous owner loses its reference, so only one DoughManager holds the drag at a
         // time.
         newDMgr.fingerDrag = FingerDrag.sInst;
-        if(sInst.fingerOwner != null)
+        if(sInst.fingerOwner != null && sInst.fingerOwner != newDMgr)
             sInst.fingerOwner.fingerDrag = null;
         sInst.fingerOwner = newDMgr;
         for(int i = 0; i < maxFingers; i++)

@@ -17,6 +17,21 @@ public class DebugTests
 		Assert.Contains("state_change: state_name=baking, CookiesCut=1", run.Events("analytics"));
 	}
 
+	// The DOUGH page's auto finger pushes the rolled dough out from the grid's centre, with no NaN
+	// velocity at the centre itself; after the main page's restart the page is still there.
+	[Fact]
+	public void TheDoughPageAutoFingerPushesAndThePageOutlastsARestart()
+	{
+		Play run = new Play("seed 1", "wait 5", "tap feature_MainMenuPlay", "wait 25", "drag PlayerDough 0 -0.9 0 0.3 1", "wait 2",
+			"call GameManager.ToggleDebugMenu", "gui DOUGH", "gui Auto: False", "frames 3", "gui Auto: True", "call GameManager.ToggleDebugMenu",
+			"call GameManager.ToggleDebugMenu", "gui Restart", "call GameManager.ToggleDebugMenu", "wait 20",
+			"call GameManager.ToggleDebugMenu", "gui DOUGH", "gui RESET DOUGH");
+		string auto = run.output.Substring(run.output.IndexOf("> frames 3"));
+		Assert.Contains("] dough: ", auto.Substring(0, auto.IndexOf("> gui Auto: True")));
+		Assert.DoesNotMatch(@"dough: .* nan [1-9]", run.output);
+		Assert.Equal(new[] { "clicked" }, run.Events("gui RESET DOUGH"));
+	}
+
 	// A play from the start to the presentation, and the app losing and regaining focus there.
 	[Fact]
 	public void APlaySendsItsAnalyticsEvents()
