@@ -102,6 +102,7 @@ public class DoughModifier : MonoBehaviour {
 		// The row count is taken from the mesh vertex count, overriding the height passed to
 		// StartDough.
 		meshHeight = mainMesh.vertexCount/(meshWidth + 1) - 1;
+		meshHeightV = meshHeight + 1;
 		
 		if ((meshHeight + 1) * (meshWidth + 1) != mainMesh.vertexCount) {
 			Debug.LogError("Wrong number of vertices: " + mainMesh.vertexCount + " when sides are : " + meshWidth + " x " + meshHeight);
