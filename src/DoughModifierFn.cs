@@ -295,12 +295,12 @@ public class DoughModifierFn
 									vel1[newVelIdx+meshWidthTwo] = 0.00000001f;
 									vel1[newVelIdx+meshWidthTwo+1] = 0.00000001f;
 
-									vel1[vidx + 2] = 0.00000001f;
-									vel1[vidx + 3] = 0.00000001f;
+									vel1[newVelIdx + 2] = 0.00000001f;
+									vel1[newVelIdx + 3] = 0.00000001f;
 
 
-									vel1[vidx + 2 + meshWidthTwo] = 0.00000001f;
-									vel1[vidx + 2 + meshWidthTwo + 1] = 0.00000001f;
+									vel1[newVelIdx + 2 + meshWidthTwo] = 0.00000001f;
+									vel1[newVelIdx + 2 + meshWidthTwo + 1] = 0.00000001f;
 								}
 								else
 								{
@@ -311,11 +311,11 @@ public class DoughModifierFn
 									vel1[newVelIdx+meshWidthTwo] += vel0[vidx]*amount2*velSpreadFactor;
 									vel1[newVelIdx+meshWidthTwo+1] += vel0[vidx+1]*amount2*velSpreadFactor;
 									
-									vel1[vidx+2] += vel0[vidx]*amount5*velSpreadFactor;
-									vel1[vidx+3] += vel0[vidx+1]*amount5*velSpreadFactor;
+									vel1[newVelIdx+2] += vel0[vidx]*amount5*velSpreadFactor;
+									vel1[newVelIdx+3] += vel0[vidx+1]*amount5*velSpreadFactor;
 									
-									vel1[vidx+2+meshWidthTwo] += vel0[vidx]*amount6*velSpreadFactor;
-									vel1[vidx+2+meshWidthTwo+1] += vel0[vidx+1]*amount6*velSpreadFactor;
+									vel1[newVelIdx+2+meshWidthTwo] += vel0[vidx]*amount6*velSpreadFactor;
+									vel1[newVelIdx+2+meshWidthTwo+1] += vel0[vidx+1]*amount6*velSpreadFactor;
 								}
 							}
 							
