@@ -220,9 +220,8 @@ public class FingerDragHandler
         Vector2 deltaDoughTouchPoint = doughTouchPoint - lastProcessedDoughTouchPoint;
         Vector2 deltaTouchPos = (Vector2)touchPoint - (Vector2)lastTouchPoint;
 
-        // Scaled by frame time, so the same finger speed gives different values at different frame
-        // rates.
-        float velocity = deltaDoughTouchPoint.magnitude * 1000.0f * Time.deltaTime;
+        // Dough cells a second, so the same finger speed gives the same value at any frame rate.
+        float velocity = deltaDoughTouchPoint.magnitude / Time.deltaTime;
 
         float velocityScale = 1.0f;
         // A negative limiter start turns limiting off for that tool. Above start, the scale falls
