@@ -381,7 +381,7 @@ public class DoughManager : MonoBehaviour
 	{
 		fingerTime = 0;
 		fingerRadius = width * 0.15f;
-		fingerPos = new Vector2(width/2, width / 2);
+		fingerPos = new Vector2(width/2, height / 2);
 		fingerDir = Vector2.zero;
 	}
 
