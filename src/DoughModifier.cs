@@ -140,7 +140,7 @@ public class DoughModifier : MonoBehaviour {
 				// Two border rings are left alone. The tiny value only marks the interior as
 				// disturbed without moving it visibly.
 				if (y > 1 && x > 1 && y < (meshHeightV - 2) && x < (meshWidthV - 2)) {
-		            vel0[i] = 0.00000001f;
+		            vel0[i * 2] = 0.00000001f;
 				}
 				i += 1;
 			}
