@@ -358,10 +358,10 @@ public partial class DoughCutter : MonoBehaviour
 			for (float x = 0; x < cutterScale; ++x)
 			{
 				// The rolled dough stride is meshWidthV, so the cut region is cleared in place;
-				// indices that fall off the array are skipped.
+				// cells off the grid are skipped.
 				int index = (int)((y + offsetY) * dMod.meshWidthV + x + offsetX);
 
-				if (index >= 0 && index < dMod.h0.Length)
+				if (index >= 0 && index < dMod.h0.Length && x + offsetX >= 0 && x + offsetX < dMod.meshWidthV)
 				{
 					// Partial mask coverage removes dough in proportion, matching the amount
 					// copied into the cookie above.
